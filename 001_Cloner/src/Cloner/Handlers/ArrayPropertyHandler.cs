@@ -1,0 +1,30 @@
+using System;
+using System.Collections;
+
+namespace Cloner.Handlers
+{
+    public class ArrayPropertyHandler : PropertyHandler
+    {
+        public override object HandleRequest(Type propInfo, object obj)
+        {
+            if (!propInfo.IsArray)
+                return Successor?.HandleRequest(propInfo, obj);
+
+            var retType = propInfo.GetElementType();
+            var items = (IList)obj;
+            var newInstance = Array.CreateInstance(retType, items.Count);
+            for (var i = 0; i < items.Count; i++)
+            {
+                
+                var item = items[i];
+                var clone = item == null || retType.IsSimpleType() ? item : item.Clone();
+                var @new = Convert.ChangeType(clone, retType);
+                newInstance.SetValue(@new, i);
+            }
+
+            return newInstance;
+        }
+
+    }
+
+}

@@ -1,0 +1,7 @@
+namespace DalveLix.Domain
+{
+    public interface IHaveId
+    {
+        int Id { get; set; }
+    }
+}

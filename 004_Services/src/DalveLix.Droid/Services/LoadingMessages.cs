@@ -1,0 +1,11 @@
+namespace DalveLix.Droid.Services
+{
+    public enum LoadingMessages
+    {
+        Menu,
+        Order,
+        Registration,
+        Login,
+        AccountInfo
+    }
+}

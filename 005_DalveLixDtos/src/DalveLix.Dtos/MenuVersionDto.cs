@@ -1,0 +1,9 @@
+using System;
+
+namespace DalveLix.Dtos
+{
+    public class MenuVersionDto
+    {
+        public Guid Version { get; set; }
+    }
+}

@@ -1,0 +1,20 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using DalveLix.Domain.Model;
+
+namespace DalveLix.Services
+{
+    public interface ICartService
+    {
+        string CartKey { get; }
+
+        void SaveCartItems(IList<CartItem> cartItem);
+
+        Task SaveCartItemsAsync(IList<CartItem> cartItem);
+
+
+        List<CartItem> GetSavedCart();
+
+        Task<List<CartItem>> GetSavedCartAsync();
+    }
+}

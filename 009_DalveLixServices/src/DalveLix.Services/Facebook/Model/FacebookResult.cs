@@ -1,0 +1,12 @@
+namespace DalveLix.Services.Facebook.Model
+{
+    public enum FacebookResult
+    { 
+        Na,
+        Done,
+        Canceled,
+        Error
+    }
+
+  
+}

@@ -1,0 +1,21 @@
+using DalveLix.Dtos;
+using System.Threading.Tasks;
+using System.Collections.Generic;
+
+namespace DalveLix.Services
+{
+    public interface IOrderService
+    {
+        /// <summary>
+        /// Return list of strings that represent deliveryTimes
+        /// </summary>
+        IEnumerable<string> AmmissibleDeliveryTime();
+
+        Task SendOrder(OrderDto order);
+    }
+
+    public interface ISpecificOrderType
+    {
+	    OrderType OrderType { get; }
+    }
+}
