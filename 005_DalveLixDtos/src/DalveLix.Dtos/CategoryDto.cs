@@ -1,0 +1,11 @@
+namespace DalveLix.Dtos
+{
+    public class CategoryDto
+    {
+        public int Id { get; set; }
+        public string Key { get; set; }
+        public string Name { get; set; }
+        public string ImageUrl { get; set; }
+        public string Description { get; set; }
+    }
+}
