@@ -36,7 +36,8 @@ namespace Plugin.Connectivity
         {
             get
             {
-                return _networkOn && NetworkInterface.GetAllNetworkInterfaces().Any(n => n.OperationalStatus == OperationalStatus.Up);
+                return _networkOn && NetworkInterface.GetAllNetworkInterfaces()
+                    .Any(n => n.OperationalStatus == OperationalStatus.Up || n.NetworkInterfaceType == NetworkInterfaceType.Loopback);
             }
         }
 

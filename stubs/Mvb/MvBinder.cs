@@ -66,7 +66,9 @@ namespace Mvb.Core.Components
         {
             if (_collections.TryGetValue(name, out var old) && old != null)
                 old.Updated -= _handlers[name];
-            var collection = _bindable.GetType().GetProperty(name).GetValue(_bindable) as IMvbCollection;
+            var member = _bindable.GetType().GetMember(name)[0];
+            var value = member is PropertyInfo property ? property.GetValue(_bindable) : ((FieldInfo)member).GetValue(_bindable);
+            var collection = value as IMvbCollection;
             _collections[name] = collection;
             if (collection == null)
                 return;
