@@ -7,7 +7,12 @@ namespace DalveLix.Tests
 {
     public class TestSqlite : ISqlite
     {
-        public string Path { get; } = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "dalvelix-" + Guid.NewGuid() + ".db3");
+        public TestSqlite(string path = null)
+        {
+            Path = path ?? System.IO.Path.Combine(System.IO.Path.GetTempPath(), "dalvelix-" + Guid.NewGuid() + ".db3");
+        }
+
+        public string Path { get; }
 
         public SQLiteConnection GetConnection()
         {

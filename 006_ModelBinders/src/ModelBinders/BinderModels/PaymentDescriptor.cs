@@ -15,7 +15,7 @@ namespace DalveLix.ModelBinders.BinderModels
 		{
 			get
 			{
-				if (PaymentMode == PaymentMode.NA)
+				if (PaymentMode == PaymentMode.Na)
 					return "Seleziona una modalità di pagamento.";
 				else
 				{
@@ -31,9 +31,9 @@ namespace DalveLix.ModelBinders.BinderModels
 			{
 				case PaymentMode.Cash:
 					return "contanti";
-				case PaymentMode.Card:
+				case PaymentMode.Cards:
 					return "carte al ritiro";
-				case PaymentMode.Paypal:
+				case PaymentMode.PayPal:
 					return "PayPal";
 				default:
 					return "nessuna selezione";

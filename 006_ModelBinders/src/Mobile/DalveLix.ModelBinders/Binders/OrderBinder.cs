@@ -90,7 +90,7 @@ namespace DalveLix.ModelBinders.Binders
             return new List<Tuple<PaymentMode, string>>()
             {
                 new Tuple<PaymentMode, string>(PaymentMode.Cash, "Contanti")
-                , new Tuple<PaymentMode, string>(PaymentMode.Paypal, "Paypal")
+                , new Tuple<PaymentMode, string>(PaymentMode.PayPal, "Paypal")
             };
         }
 
@@ -133,7 +133,7 @@ namespace DalveLix.ModelBinders.Binders
             
                 SelectedDeliveryTime = GetAmissibleDeliveryTime().FirstOrDefault();
                 var lastPaymentMode = PaymentMode.Cash;
-                var setting = await _quickRepository.GetAsync(QuickSettingsType.LastSelectedPaymentMode);
+                var setting = await _quickRepository.GetAsync(QuickSettingsType.LastPaymentMode);
                 if (setting != null)
                 {
                     lastPaymentMode = (PaymentMode)int.Parse(setting.Value);
@@ -166,7 +166,7 @@ namespace DalveLix.ModelBinders.Binders
                 if (string.IsNullOrEmpty(_timeDescriptor.SelectedDeliveryTime))
                     throw new OrdersValidationExceptions(OrderValidationsType.NoTimeSelected);
 
-                if (_paymentDescriptor.PaymentMode == PaymentMode.Unknown)
+                if (_paymentDescriptor.PaymentMode == PaymentMode.Na)
                     throw new OrdersValidationExceptions(OrderValidationsType.PaymentUnknown);
 
                 BuildOrderForRecap();
@@ -249,7 +249,7 @@ namespace DalveLix.ModelBinders.Binders
                 if (_selectedPaymentMode == value)
                     return;
                 SetProperty(ref _selectedPaymentMode, value);
-                _ = _quickRepository.AddOrUpdateAsync(QuickSettingsType.LastSelectedPaymentMode, ((int)value).ToString()).ConfigureAwait(false);
+                _ = _quickRepository.AddOrUpdateAsync(QuickSettingsType.LastPaymentMode, ((int)value).ToString()).ConfigureAwait(false);
      
             }
         }
@@ -260,7 +260,7 @@ namespace DalveLix.ModelBinders.Binders
             {
                 return _timeDescriptor?.SelectedDeliveryTime != null
                        && _addressDescriptor?.SelectedAddress != null
-                       && _paymentDescriptor?.PaymentMode != PaymentMode.Unknown;
+                       && _paymentDescriptor?.PaymentMode != PaymentMode.Na;
             } 
         }
 

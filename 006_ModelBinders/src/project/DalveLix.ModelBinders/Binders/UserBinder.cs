@@ -63,7 +63,7 @@ namespace DalveLix.ModelBinders.Binders
             IsBusy = true;
             _facebookManager.Login((user, result) =>
             {
-                if (result == FacebookResult.Error || result == FacebookResult.Cancel)
+                if (result == FacebookResult.Error || result == FacebookResult.Canceled)
                 {
                     IsBusy = false;
                     return;
@@ -122,7 +122,7 @@ namespace DalveLix.ModelBinders.Binders
             {
                 ValidateNewUser(newUser);
                 await _userResource.Register(newUser);
-                await Login(newUser.Name, newUser.Password, false);
+                await Login(newUser.Mail, newUser.Password, false);
                 RegisterDone.Invoke();
             }
             catch (ValidationException e)

@@ -5,7 +5,8 @@ namespace DalveLix.Services.Facebook.Model
         Na,
         Done,
         Canceled,
-        Error
+        Error,
+        ServerError
     }
 
   
