@@ -63,7 +63,7 @@ namespace DalveLix.Droid
 
             _updateInfoButton.Click += (sender, e) =>
             {
-                var loadingMessage = _progressDialogManager.LoadingMessageList.GetValueOrDefault(LoadingMessages.UpdateProfile);
+                var loadingMessage = _progressDialogManager.LoadingMessageList.GetValueOrDefault(LoadingMessages.AccountInfo);
                 _progressDialogManager.ShowProgressDialog(this, loadingMessage, false);
                 var newUserData = new ClientUserDto
                 {

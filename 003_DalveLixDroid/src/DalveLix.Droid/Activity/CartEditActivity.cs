@@ -59,7 +59,7 @@ namespace DalveLix.Droid
 
         private void InitActions()
         {
-            this._cartBinder.Binder.AddActionForCollection(this, binder => binder.CartItems, args =>
+            this._cartBinder.Binder.AddActionForCollection<CartBinder>(this, binder => binder.CartItems, args =>
             {
                 _count.Text = _cartBinder.HowManyInCartByUnivoque(_cartItem.Univoque).ToString();
             });

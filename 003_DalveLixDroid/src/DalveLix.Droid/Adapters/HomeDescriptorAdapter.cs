@@ -7,14 +7,11 @@ using Android.Widget;
 using DalveLix.Droid.Services;
 using DryIoc;
 using Mvb.Core.Components;
-using Mvb.Core.Services;
-using Mvb.Platform.Droid.Adapters;
 using DalveLix.ModelBinders.Binders;
 using DalveLix.ModelBinders;
 using DalveLix.ModelBinders.BinderModels;
 using FFImageLoading;
 using Android.Content;
-using FFImageLoading.Work;
 using FFImageLoading.Views;
 
 namespace DalveLix.Droid.Adapters

@@ -4,7 +4,6 @@ using Android.Support.V7.Widget;
 using Android.Views;
 using DalveLix.Dtos;
 using DryIoc;
-using Mvb.Core.Services;
 using DalveLix.ModelBinders.Binders;
 using DalveLix.ModelBinders;
 using FFImageLoading;

@@ -3,16 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using Android.App;
 using Android.Content;
-using Android.Locations;
 using Android.Support.V7.Widget;
-using Android.Util;
 using Android.Views;
 using Android.Widget;
 using DalveLix.Dtos;
 using DalveLix.ModelBinders;
 using Mvb.Core.Components;
-using Mvb.Core.Repositories;
-using Mvb.Platform.Droid.Adapters;
 
 namespace DalveLix.Droid.Adapters
 {
@@ -50,7 +46,7 @@ namespace DalveLix.Droid.Adapters
 
 			switch (item.OrderDescriptorType)
 			{
-				case ModelBinders.BinderModels.OrderDescriptorType.AddressDelivery:
+				case ModelBinders.BinderModels.OrderDescriptorType.Address:
 					var addressItem = orderItem as ModelBinders.BinderModels.AddressDescriptor;
 					var holder = viewHolder as OrderDescriptorAddressViewHolder;
 					holder.Update(addressItem);
@@ -60,7 +56,7 @@ namespace DalveLix.Droid.Adapters
 					holder.Container.Click += AddressHolderContainer_Click;
 
 					break;
-				case ModelBinders.BinderModels.OrderDescriptorType.Timer:
+				case ModelBinders.BinderModels.OrderDescriptorType.DeliveryTime:
 					var timeItem = orderItem as ModelBinders.BinderModels.DeliveryTimeDescriptor;
 					var timeHolder = viewHolder as OrderDescriptorTimeViewHolder;
 					timeHolder.Update(timeItem);
@@ -70,7 +66,7 @@ namespace DalveLix.Droid.Adapters
 					timeHolder.Container.Click += TimerHolderContainer_Click;
 
 					break;
-				case ModelBinders.BinderModels.OrderDescriptorType.PaymentMode:
+				case ModelBinders.BinderModels.OrderDescriptorType.Payment:
 					var paymentItem = orderItem as ModelBinders.BinderModels.PaymentDescriptor;
 					var paymentHolder = viewHolder as OrderDescriptorPaymentViewHolder;
 					paymentHolder.Update(paymentItem);
@@ -122,11 +118,11 @@ namespace DalveLix.Droid.Adapters
 
 			switch (orderItem.OrderDescriptorType)
 			{
-				case ModelBinders.BinderModels.OrderDescriptorType.AddressDelivery:
+				case ModelBinders.BinderModels.OrderDescriptorType.Address:
 					return (int)OrderItemType.Address;
-				case ModelBinders.BinderModels.OrderDescriptorType.Timer:
+				case ModelBinders.BinderModels.OrderDescriptorType.DeliveryTime:
 					return (int)OrderItemType.Time;
-				case ModelBinders.BinderModels.OrderDescriptorType.PaymentMode:
+				case ModelBinders.BinderModels.OrderDescriptorType.Payment:
 					return (int)OrderItemType.Payment;
 				case ModelBinders.BinderModels.OrderDescriptorType.CartItem:
 					return (int)OrderItemType.CartItem;

@@ -4,7 +4,6 @@ using DalveLix.Dtos;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Android.Content.Res;
 using Android.Graphics;
 using FFImageLoading;
 using FFImageLoading.Transformations;

@@ -104,13 +104,13 @@ namespace DalveLix.Droid.Fragments
 
         private void InitActions()
         {
-            _cartBinder.Binder.AddAction(this, b => b.TotalPrice, () =>
+            _cartBinder.Binder.AddAction<CartBinder>(this, b => b.TotalPrice, () =>
             {
                 _cartTotalPrice.Text = String.Format("{0:0.00}€", _cartBinder.TotalPrice);
             });
-            _cartBinder.Binder.Run(b => b.TotalPrice);
+            _cartBinder.Binder.Run<CartBinder>(b => b.TotalPrice);
 
-            _cartBinder.Binder.AddActionForCollection(this, collection => collection.CartItems, args =>
+            _cartBinder.Binder.AddActionForCollection<CartBinder>(this, collection => collection.CartItems, args =>
             {
                 if (args.MvbUpdateAction == MvbUpdateAction.Add)
                 {

@@ -62,7 +62,7 @@ namespace DalveLix.Droid.Fragments
 
         private void InitActions()
         {
-            _productsBinder.Binder.AddActionForCollection(this, collection => collection.Products, args =>
+            _productsBinder.Binder.AddActionForCollection<ProductsBinder>(this, collection => collection.Products, args =>
             {
                 if(args.MvbUpdateAction == MvbUpdateAction.Add)
                 {

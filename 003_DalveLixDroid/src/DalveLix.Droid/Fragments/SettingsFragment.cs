@@ -5,7 +5,6 @@ using Android.Views;
 using Android.Widget;
 using DryIoc;
 using FFImageLoading;
-using FFImageLoading.Extensions;
 using FFImageLoading.Transformations;
 using FFImageLoading.Views;
 using DalveLix.ModelBinders;
@@ -21,6 +20,8 @@ namespace DalveLix.Droid.Fragments
         private RelativeLayout _mapButton;
         private RelativeLayout _phonecallButton;
         private RelativeLayout _websiteButton;
+        private RelativeLayout _aboutButton;
+        private RelativeLayout _disclaimerButton;
         private TextView _accountName;
         private TextView _appVersion;
         private ImageViewAsync _userImg;
@@ -43,6 +44,8 @@ namespace DalveLix.Droid.Fragments
             _mapButton = view.FindViewById<RelativeLayout>(Resource.Id.mapButton);
             _phonecallButton = view.FindViewById<RelativeLayout>(Resource.Id.phonecallButton);
             _websiteButton = view.FindViewById<RelativeLayout>(Resource.Id.websiteButton);
+            _aboutButton = view.FindViewById<RelativeLayout>(Resource.Id.aboutButton);
+            _disclaimerButton = view.FindViewById<RelativeLayout>(Resource.Id.disclaimerButton);
             _accountName = view.FindViewById<TextView>(Resource.Id.accountName);
             _appVersion = view.FindViewById<TextView>(Resource.Id.appVersion);
 
@@ -80,6 +83,16 @@ namespace DalveLix.Droid.Fragments
                 var uri = Uri.Parse("http://www.restaurant.example/");
                 var intent = new Android.Content.Intent(Android.Content.Intent.ActionView, uri);
                 StartActivity(intent);
+            };
+            _aboutButton.Click += (sender, e) =>
+            {
+                Context.StartActivity(new Android.Content.Intent(Context, typeof(AboutActivity)));
+                Activity.OverridePendingTransition(Resource.Animation.xamarin_slide_from_right, Resource.Animation.xamarin_slide_to_left);
+            };
+            _disclaimerButton.Click += (sender, e) =>
+            {
+                Context.StartActivity(new Android.Content.Intent(Context, typeof(DisclaimerActivity)));
+                Activity.OverridePendingTransition(Resource.Animation.xamarin_slide_from_right, Resource.Animation.xamarin_slide_to_left);
             };
 
             if (_userBinder.LoggedUser != null)

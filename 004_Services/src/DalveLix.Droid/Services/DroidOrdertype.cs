@@ -5,6 +5,6 @@ namespace DalveLix.Droid.Services
 {
     public class DroidOrdertype: ISpecificOrderType
     {
-       public OrderType OrderType { get; } = OrderType.Takeaway;
+       public OrderType OrderType { get; } = OrderType.Droid;
     }
 }

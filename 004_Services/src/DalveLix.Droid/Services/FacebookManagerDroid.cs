@@ -51,7 +51,7 @@ namespace DalveLix.Droid.Services
 
         public void OnCancel()
         {
-            OnLoginComplete?.Invoke(null, FacebookResult.Failure);
+            OnLoginComplete?.Invoke(null, FacebookResult.Canceled);
             
         }
 
@@ -104,7 +104,7 @@ namespace DalveLix.Droid.Services
 
             }
 
-            OnLoginComplete?.Invoke(new FacebookUser (id, AccessToken.CurrentAccessToken.Token, firstName, firstName, email, pictureUri), FacebookResult.Success);
+            OnLoginComplete?.Invoke(new FacebookUser (id, AccessToken.CurrentAccessToken.Token, firstName, firstName, email, pictureUri), FacebookResult.Done);
         }
     }
 }

@@ -25,7 +25,7 @@ namespace DalveLix.Droid.Services
 
         public void DismissProgressDialog()
         {
-            if (_progress.IsShowing)
+            if (_progress != null && _progress.IsShowing)
             {
                 _progress.Dismiss();
             } 

@@ -1,0 +1,11 @@
+namespace DalveLix.Droid.Adapters
+{
+    public enum OrderItemType
+    {
+        Header,
+        Address,
+        Time,
+        Payment,
+        CartItem
+    }
+}
