@@ -225,8 +225,9 @@ namespace Android.Support.V4.View
 
     public class ViewPager : ViewGroup
     {
-        private readonly List<Fragment> _pages = new List<Fragment>();
+        private Fragment[] _pages = new Fragment[0];
         private PagerAdapter _adapter;
+        private int _currentItem;
 
         public ViewPager(Context context)
             : base(context)
@@ -239,25 +240,37 @@ namespace Android.Support.V4.View
             set
             {
                 _adapter = value;
+                _pages = new Fragment[value.Count];
                 Device.Post(Populate);
             }
         }
 
-        public int CurrentItem { get; set; }
+        public int CurrentItem
+        {
+            get => _currentItem;
+            set
+            {
+                _currentItem = value;
+                Populate();
+            }
+        }
 
         public void SetCurrentItem(int item, bool smoothScroll) => CurrentItem = item;
 
+        // as Android's default: the current page and one on each side
         private void Populate()
         {
             if (_adapter is FragmentPagerAdapter adapter)
-                for (var i = 0; i < adapter.Count; i++)
+                for (var i = Math.Max(0, _currentItem - 1); i <= Math.Min(_pages.Length - 1, _currentItem + 1); i++)
                 {
-                    _pages.Add(adapter.GetItem(i));
+                    if (_pages[i] != null)
+                        continue;
+                    _pages[i] = adapter.GetItem(i);
                     adapter.Manager.Add(_pages[i], this);
                 }
         }
 
-        internal override IEnumerable<Views.View> Shown => _pages.Skip(CurrentItem).Take(1).Where(page => page.View != null).Select(page => page.View);
+        internal override IEnumerable<Views.View> Shown => _pages.Skip(_currentItem).Take(1).Where(page => page?.View != null).Select(page => page.View);
     }
 }
 
