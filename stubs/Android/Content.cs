@@ -70,11 +70,7 @@ namespace Android.Content
 
         public string GetStringExtra(string name) => Get<string>(name);
 
-        public string[] GetStringArrayExtra(string name) => Get<string[]>(name);
-
         public IList<string> GetStringArrayListExtra(string name) => Get<IList<string>>(name);
-
-        public int GetIntExtra(string name, int defaultValue) => _extras.TryGetValue(name, out var value) ? (int)value : defaultValue;
 
         private Intent Put(string name, object value)
         {

@@ -1,4 +1,4 @@
-// Stand-in for FFImageLoading, Calligraphy and Plugin.CurrentActivity, and for Mono.Android namespaces the app imports without using (Android.Content.Res, Android.Locations, Android.Util).
+// Stand-in for FFImageLoading, Calligraphy and Plugin.CurrentActivity.
 using System;
 using System.Threading.Tasks;
 using Android.App;
@@ -67,13 +67,6 @@ namespace FFImageLoading.Views
     }
 }
 
-namespace FFImageLoading.Extensions
-{
-    public static class UnitsExtensions
-    {
-    }
-}
-
 namespace Calligraphy
 {
     public static class CalligraphyContextWrapper
@@ -103,26 +96,5 @@ namespace Plugin.CurrentActivity
             {
             }
         }
-    }
-}
-
-namespace Android.Content.Res
-{
-    public class Resources : Java.Lang.Object
-    {
-    }
-}
-
-namespace Android.Locations
-{
-    public class Location : Java.Lang.Object
-    {
-    }
-}
-
-namespace Android.Util
-{
-    public static class Log
-    {
     }
 }

@@ -36,8 +36,6 @@ namespace Android.Support.V7.Widget
             Bind();
         }
 
-        public Adapter GetAdapter() => _adapter;
-
         internal override IEnumerable<View> Shown => Enumerable.Empty<View>();
 
         internal void Bind()
@@ -78,9 +76,6 @@ namespace Android.Support.V7.Widget
 
             public void NotifyItemChanged(int position) => NotifyDataSetChanged();
 
-            public void NotifyItemInserted(int position) => NotifyDataSetChanged();
-
-            public void NotifyItemRemoved(int position) => NotifyDataSetChanged();
         }
 
         public abstract class ViewHolder : Java.Lang.Object

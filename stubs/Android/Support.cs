@@ -19,7 +19,6 @@ namespace Android.Support.V4.App
 {
     public class Fragment : Java.Lang.Object
     {
-        private FragmentManager _children;
         internal FragmentManager Manager;
         internal ViewGroup Container;
         internal bool Created;
@@ -32,8 +31,6 @@ namespace Android.Support.V4.App
         public Views.View View { get; internal set; }
 
         public FragmentManager FragmentManager => Manager;
-
-        public FragmentManager ChildFragmentManager => _children ??= new FragmentManager(Activity, this);
 
         public virtual void OnCreate(Bundle savedInstanceState)
         {
@@ -464,8 +461,6 @@ namespace Android.Support.Design.Widget
 
     public sealed class Snackbar : Java.Lang.Object
     {
-        public const int LengthIndefinite = -2;
-        public const int LengthShort = -1;
         public const int LengthLong = 0;
 
         private readonly TextView _text;

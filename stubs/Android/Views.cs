@@ -72,8 +72,6 @@ namespace Android.Views
 
         public bool Enabled { get; set; } = true;
 
-        public Java.Lang.Object Tag { get; set; }
-
         public TextAlignment TextAlignment { get; set; }
 
         public ViewGroup.LayoutParams LayoutParameters { get; set; }

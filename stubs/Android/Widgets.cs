@@ -1,4 +1,4 @@
-// Stand-in for Mono.Android's Android.Widget: text views, buttons, images, layouts and toasts.
+// Stand-in for Mono.Android's Android.Widget: text views, buttons, images, and layouts.
 using Android.Content;
 using Android.Graphics;
 using Android.StandIn;
@@ -26,10 +26,6 @@ namespace Android.Widget
         public float TextSize { get; set; }
 
         public GravityFlags Gravity { get; set; }
-
-        public void SetTextColor(Color color)
-        {
-        }
 
         public void SetMaxLines(int maxLines)
         {
@@ -118,20 +114,5 @@ namespace Android.Widget
             : base(context)
         {
         }
-    }
-
-    public enum ToastLength
-    {
-        Short = 0,
-        Long = 1
-    }
-
-    public class Toast : Java.Lang.Object
-    {
-        private string _text;
-
-        public static Toast MakeText(Context context, string text, ToastLength duration) => new Toast { _text = text };
-
-        public void Show() => Device.Notice("toast: " + _text);
     }
 }
