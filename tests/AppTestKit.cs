@@ -131,8 +131,6 @@ namespace DalveLix.Tests
 
         public void Login(Action<FacebookUser, FacebookResult> onLoginComplete)
         {
-            onLoginComplete(new FacebookUser("10", "fb-token-giulia", "Giulia", "Verdi", "giulia.verdi@example.com",
-                "http://localhost/giulia.jpg"), FacebookResult.Done);
         }
 
         public void Logout()

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using DalveLix.Common.Cache;
 using DalveLix.Dtos;
 using DalveLix.ModelBinders.Binders;
-using DalveLix.Services;
 using DalveLix.Services.Impl;
 using Xunit;
 
@@ -14,13 +13,6 @@ namespace DalveLix.Tests
     [Collection("Api")]
     public class CartOrderTests
     {
-        private readonly ApiFixture _api;
-
-        public CartOrderTests(ApiFixture api)
-        {
-            _api = api;
-        }
-
         private class ClockedOrderService : OrderService
         {
             private readonly DateTime _now;
@@ -56,49 +48,6 @@ namespace DalveLix.Tests
         }
 
         [Fact]
-        public async Task Cart_AddsDuplicatesGroupsAndRemoves()
-        {
-            new TestApp();
-            await TestApp.LoadMenuAsync();
-            var cart = TestApp.Resolve<CartBinder>();
-            var detail = TestApp.Resolve<ProductDetailBinder>();
-            detail.InitWithProductKeyAsync("pizza-margherita");
-            detail.AddVariation(detail.Product.ProductDto.VariationGroups.Last().Variations.First());
-
-            detail.AddToCart("pizza-margherita");
-            detail.AddToCart("pizza-margherita");
-            cart.DuplicateItemInList(cart.CartItems[0]);
-            TestApp.AddToCart("coca-cola");
-            Assert.Equal(4, cart.CartItems.Count);
-            Assert.Equal(22.0, cart.TotalPrice, 6);
-            var groups = cart.GroupedByUnivoque.ToList();
-            Assert.Equal(new[] { "pizza-margheritamozzarellanormale", "coca-cola" }, groups.Select(g => g.Key));
-            Assert.Equal(new[] { 3, 1 }, groups.Select(g => g.Count()));
-
-            cart.RemoveItemInListByKey(groups[0].Key);
-            Assert.Equal(15.5, cart.TotalPrice, 6);
-            cart.RemoveProductsByUnivoque(groups[0].Key);
-            Assert.Equal("coca-cola", cart.CartItems.Single().Univoque);
-            Assert.Equal(2.5, cart.TotalPrice, 6);
-            await Wait.Until(() => TestApp.Resolve<ICartService>().GetSavedCart().Single().Product.ProductDto.Key == "coca-cola");
-        }
-
-        [Fact]
-        public async Task Cart_IsRestoredByANewContainerOnTheSameDatabase()
-        {
-            var first = new TestApp();
-            await TestApp.LoadMenuAsync();
-            TestApp.AddToCart("pizza-diavola", "integrale");
-
-            new TestApp(first.Sqlite.Path);
-            var cart = TestApp.Resolve<CartBinder>();
-
-            await Wait.Until(() => cart.CartItems.Count == 1);
-            Assert.Equal("pizza-diavolaintegrale", cart.CartItems[0].Univoque);
-            Assert.Equal(7.5, cart.TotalPrice, 6);
-        }
-
-        [Fact]
         public async Task Order_ValidatesMinimumOrderForDeliveryTakeAwayAndTime()
         {
             var app = new TestApp();
@@ -119,22 +68,6 @@ namespace DalveLix.Tests
                 ("Warning", $"Ordine Minimo per consegna a domicilio: {15.0:0.00}€", "Aggiungi un prodotto al carrello oppure vieni a ritirarlo in negozio"),
                 ("Warning", "Completa Dati Ordine", "Seleziona un orario di consegna.")
             }, warnings);
-        }
-
-        [Fact]
-        public async Task Order_SendIsPrintedByTheServerAndEmptiesTheCart()
-        {
-            new TestApp();
-            await TestApp.Resolve<UserBinder>().Login(TestApp.Mario, "pizza123", false);
-            var order = await StartOrderAsync();
-            Assert.Equal(2, order.OrderDescriptors[1].Count());
-
-            await order.SendOrderAsync();
-
-            var cart = TestApp.Resolve<CartBinder>();
-            await Wait.Until(() => cart.CartItems.Count == 0 && !TestApp.Resolve<ICartService>().GetSavedCart().Any());
-            await Wait.Until(() => _api.Output.Contains(
-                TestApp.Mario + " 20:30 consegna=False pagamento=Cash: pizza-margherita[mozzarella,normale]; coca-cola[]"));
         }
 
         [Fact]

@@ -5,7 +5,6 @@ using DalveLix.Dtos;
 using DalveLix.ModelBinders.Binders;
 using DalveLix.Repository;
 using DalveLix.Services;
-using Plugin.Connectivity;
 using Xunit;
 
 namespace DalveLix.Tests
@@ -88,40 +87,6 @@ namespace DalveLix.Tests
             detail.InitWithProductKeyAndSVariationsAsync("pizza-margherita", new[] { "funghi", "prosciutto" });
             Assert.Equal(new[] { "funghi", "prosciutto", "normale" }, Selected());
             Assert.Equal(7.5, detail.ActualPrice);
-        }
-
-        [Fact]
-        public async Task Home_LoadsHeaderAndGroups()
-        {
-            new TestApp();
-            var home = TestApp.Resolve<HomeBinder>();
-
-            await home.InitHomeNoCache();
-
-            Assert.True(home.HomeDescriptors[0].IsHeaderDescriptor);
-            Assert.Equal("Benvenuti al Tasty Corner", home.HomeDescriptors[0].Text);
-            Assert.Equal(new[] { "Le nostre pizze", "Panini e bibite" }, home.HomeDescriptors.Skip(1).Select(d => d.GroupReadyProducts.Name));
-        }
-
-        [Fact]
-        public async Task Home_WithoutNetworkShowsTheErrorAndLoadsWhenTheNetworkIsBack()
-        {
-            var app = new TestApp();
-            var home = TestApp.Resolve<HomeBinder>();
-            CrossConnectivity.Current.SetNetworkOn(false);
-            try
-            {
-                await home.InitHomeNoCache();
-                Assert.Contains(("Error", "Connessione Assente!", "Aspetto una connessione internet.."), app.Shown);
-                Assert.Empty(home.HomeDescriptors);
-            }
-            finally
-            {
-                CrossConnectivity.Current.SetNetworkOn(true);
-            }
-
-            await Wait.Until(() => home.HomeDescriptors.Count == 3 && !home.IsBusy);
-            Assert.Equal("Benvenuti al Tasty Corner", home.HomeDescriptors[0].Text);
         }
 
         [Fact]

@@ -61,7 +61,7 @@ namespace DalveLix.Droid
                 OverridePendingTransition(Resource.Animation.stay, Resource.Animation.slide_down_2);
             };
 
-            _updateInfoButton.Click += (sender, e) =>
+            _updateInfoButton.Click += async (sender, e) =>
             {
                 var loadingMessage = _progressDialogManager.LoadingMessageList.GetValueOrDefault(LoadingMessages.AccountInfo);
                 _progressDialogManager.ShowProgressDialog(this, loadingMessage, false);
@@ -73,7 +73,8 @@ namespace DalveLix.Droid
                     Phone = _loggedUserTelehone.Text,
                     Mail = _loggedUserEmail.Text
                 };
-                _userBinder.UpdateCustomer(newUserData).ConfigureAwait(false);
+                await _userBinder.UpdateCustomer(newUserData);
+                _progressDialogManager.DismissProgressDialog();
             };
 
             FillAccountInfo();
