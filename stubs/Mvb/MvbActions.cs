@@ -6,25 +6,16 @@ namespace Mvb.Core.Components.BinderActions
 {
     public class MvbActions
     {
-        private readonly List<Action> _actions = new List<Action>();
+        private readonly MvbActions<object> _actions = new MvbActions<object>();
 
         public void AddAction(object owner, Action action)
         {
-            lock (_actions)
-            {
-                _actions.Add(action);
-            }
+            _actions.AddAction(owner, value => action());
         }
 
         public void Invoke()
         {
-            List<Action> actions;
-            lock (_actions)
-            {
-                actions = new List<Action>(_actions);
-            }
-            foreach (var action in actions)
-                action();
+            _actions.Invoke(null);
         }
     }
 
