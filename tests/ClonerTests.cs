@@ -30,6 +30,33 @@ namespace DalveLix.Tests
             public string Age { get; set; }
         }
 
+        public class Office : Address
+        {
+            public string Floor { get; set; }
+        }
+
+        public class Team : List<Address>
+        {
+        }
+
+        public class Contacts : Dictionary<string, Address>
+        {
+        }
+
+        public class Employee : Person
+        {
+            public string Role { get; set; }
+            public Office Desk { get; set; }
+            public Address[] Sites { get; set; }
+            public Team Team { get; set; }
+            public Contacts Contacts { get; set; }
+        }
+
+        public class EmployeeView : PersonView
+        {
+            public string Role => "ospite";
+        }
+
         private static Person Sample()
         {
             var history = new Stack<string>();
@@ -73,6 +100,39 @@ namespace DalveLix.Tests
             Sample().Clone(dest);
 
             Assert.Equal("Via Roma 1", dest.Home.Street);
+        }
+
+        [Fact]
+        public void Clone_CopiesInheritedPropertiesAndDerivedClassesIntoNewObjects()
+        {
+            var origin = new Employee
+            {
+                Name = "Mario",
+                Desk = new Office { Street = "Via Roma 1", Floor = "2" },
+                Sites = new Address[] { new Office { Floor = "3" } },
+                Team = new Team { new Address { Street = "Via Po 2" } },
+                Contacts = new Contacts { { "casa", new Address() } }
+            };
+
+            var clone = origin.Clone();
+
+            Assert.Equal("Mario", clone.Name);
+            Assert.NotSame(origin.Desk, clone.Desk);
+            Assert.Equal("2", clone.Desk.Floor);
+            Assert.NotSame(origin.Sites[0], clone.Sites[0]);
+            Assert.Equal("3", Assert.IsType<Office>(clone.Sites[0]).Floor);
+            Assert.NotSame(origin.Team, clone.Team);
+            Assert.NotSame(origin.Team[0], clone.Team[0]);
+            Assert.NotSame(origin.Contacts["casa"], clone.Contacts["casa"]);
+        }
+
+        [Fact]
+        public void Map_ReadsAndWritesInheritedPropertiesAndSkipsThoseWithoutSetter()
+        {
+            var view = new Employee { Name = "Mario", Role = "cuoco" }.Map<EmployeeView>();
+
+            Assert.Equal("Mario", view.Name);
+            Assert.Equal("ospite", view.Role);
         }
 
         [Fact]

@@ -42,7 +42,7 @@ namespace Cloner
         private static T InnerClone<T>(T origin, T dest)
         {
             var type = origin.GetType().GetTypeInfo();
-            foreach (var propInfo in type.DeclaredProperties)
+            foreach (var propInfo in type.GetRuntimeProperties())
             {
                 if (!propInfo.CanWrite)
                     continue;
@@ -79,7 +79,7 @@ namespace Cloner
         {
             var sourceType = origin.GetType().GetTypeInfo();
             var destType = dest.GetType().GetTypeInfo();
-            foreach (var propInfo in sourceType.DeclaredProperties)
+            foreach (var propInfo in sourceType.GetRuntimeProperties())
             {
                 if (!propInfo.CanWrite)
                     continue;
@@ -88,9 +88,9 @@ namespace Cloner
                 if (dataToCopy == null)
                     continue;
                 var destPropInfo =
-                    destType.DeclaredProperties.SingleOrDefault(
+                    destType.GetRuntimeProperties().SingleOrDefault(
                         s => @s.Name == propInfo.Name && @s.PropertyType == propInfo.PropertyType);
-                if (destPropInfo == null)
+                if (destPropInfo == null || !destPropInfo.CanWrite)
                     continue;
                 var clone = Handler.HandleRequest(propInfo.PropertyType, dataToCopy);
                 destPropInfo.SetValue(dest, clone);

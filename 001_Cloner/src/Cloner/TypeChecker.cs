@@ -33,7 +33,7 @@ namespace Cloner
 
         public static bool IsComplex(this Type info)
         {
-            var result = info.GetTypeInfo().BaseType == typeof(object);
+            var result = info.GetTypeInfo().IsClass && info != typeof(object) && !typeof(Delegate).IsAssignableFrom(info);
             return result;
         }
 

@@ -18,7 +18,7 @@ namespace Cloner.Handlers
                 
                 var item = items[i];
                 var clone = item == null || retType.IsSimpleType() ? item : item.Clone();
-                var @new = Convert.ChangeType(clone, retType);
+                var @new = retType.IsInstanceOfType(clone) ? clone : Convert.ChangeType(clone, retType);
                 newInstance.SetValue(@new, i);
             }
 

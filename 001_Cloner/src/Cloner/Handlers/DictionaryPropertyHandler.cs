@@ -2,6 +2,7 @@ using Cloner.Handlers;
 using System;
 using System.Collections.Generic;
 using System.Collections;
+using System.Linq;
 
 namespace Cloner.Handlers
 {
@@ -15,7 +16,7 @@ namespace Cloner.Handlers
             var genericTypes = propInfo.GenericTypeArguments;
             var dicType = typeof(Dictionary<,>);
 
-            var constructed = dicType.MakeGenericType(genericTypes);
+            var constructed = genericTypes.Any() ? dicType.MakeGenericType(genericTypes) : propInfo;
             var newInstance = (IDictionary)Activator.CreateInstance(constructed);
             var originDictionary = (IDictionary)obj;
             foreach (var item in originDictionary)

@@ -14,7 +14,8 @@ namespace Cloner.Handlers
                 throw new Exception(string.Format("No {0} method on type {1}", methodName, type));
             var genericTypes = type.GenericTypeArguments;
             var typeArguments = genericTypes.Any() ? genericTypes : new[] { typeof(object) };
-            var methodInfo = type.GetRuntimeMethod(methodName, typeArguments);
+            var methodInfo = type.GetRuntimeMethod(methodName, typeArguments)
+                ?? type.GetRuntimeMethods().First(s => s.Name == methodName && s.GetParameters().Length == 1);
 
             var newInstance = Activator.CreateInstance(type);
             foreach (var item in (IEnumerable)obj)

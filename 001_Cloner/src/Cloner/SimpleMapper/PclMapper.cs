@@ -29,11 +29,15 @@ namespace Cloner.SimpleMapper
         public void Map(object source, object destination)
         {
             var builder = FindMap(source.GetType(), destination.GetType());
+            if (builder == null)
+                throw new Exception(string.Format("No map from type {0} to type {1}", source.GetType(), destination.GetType()));
             builder.Invoke(source, destination);
         }
         public T Map<T>(object source)
         {
             var builder = FindMap(source.GetType(), typeof(T));
+            if (builder == null)
+                throw new Exception(string.Format("No map from type {0} to type {1}", source.GetType(), typeof(T)));
             return (T)builder.Invoke(source);
         }
     }
