@@ -10,9 +10,16 @@ using Android.StandIn;
 using DalveLix.Common;
 using DalveLix.Common.Cache;
 using DalveLix.Droid;
+using DalveLix.Droid.Services;
 using DalveLix.Dtos;
+using DalveLix.ModelBinders;
 using DalveLix.Resources.Impl;
+using DalveLix.Services.Facebook;
+using DalveLix.Services.Facebook.Model;
+using DryIoc;
+using Org.Json;
 using Plugin.Connectivity;
+using Xamarin.Facebook;
 using Xunit;
 
 namespace DalveLix.Tests
@@ -244,8 +251,25 @@ namespace DalveLix.Tests
         public void LoginWithFacebook_GreetsTheFacebookUserWithHisPicture()
         {
             Start();
-            Do("tap tabs 3", "tap accountButton", "tap FacebookButton");
+            Do("tap tabs 3", "tap accountButton");
+            CrossConnectivity.Current.SetNetworkOn(false);
+            try
+            {
+                Do("tap FacebookButton");
+                See("ERRORE - Si è verificato un errore durante la login con Facebook");
+            }
+            finally
+            {
+                CrossConnectivity.Current.SetNetworkOn(true);
+            }
+            Do("tap FacebookButton");
             See("accountName: Ciao Giulia!", "userImg: http://localhost:5080/img/giulia.jpg", "LOGIN ESEGUITO - Ben tornato Giulia!");
+
+            var manager = (FacebookManagerDroid)MvbApp.Container.Resolve<IFacebookManager>();
+            FacebookUser user = null;
+            manager.OnLoginComplete = (facebookUser, result) => user = facebookUser;
+            manager.OnCompleted(new JSONObject("{\"first_name\": \"Giulia\", \"last_name\": \"Verdi\"}"), new GraphResponse());
+            Assert.Equal("Verdi", user.LastName);
         }
 
         [Fact]

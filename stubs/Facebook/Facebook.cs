@@ -1,4 +1,4 @@
-// Stand-in for Xamarin.Facebook's sign-in: logs in the Facebook account kept in facebook-account.json and answers the Graph "me" request from it.
+// Stand-in for Xamarin.Facebook's sign-in: logs in the Facebook account kept in facebook-account.json and answers the Graph "me" request from it, with an error while the device's network is off.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -10,6 +10,7 @@ using Android.App;
 using Android.Content;
 using Android.OS;
 using Org.Json;
+using Plugin.Connectivity;
 using Xamarin.Facebook.Login;
 
 namespace Xamarin.Facebook
@@ -81,6 +82,11 @@ namespace Xamarin.Facebook
 
     public class GraphResponse : Java.Lang.Object
     {
+        public FacebookRequestError Error { get; internal set; }
+    }
+
+    public class FacebookRequestError : Java.Lang.Object
+    {
     }
 
     public class GraphRequest : Java.Lang.Object
@@ -112,11 +118,13 @@ namespace Xamarin.Facebook
                 var me = new JsonObject();
                 foreach (var field in fields.Where(_accessToken.Account.ContainsKey))
                     me[field] = _accessToken.Account[field].DeepClone();
-                var json = new JSONObject(me.ToJsonString());
+                var online = CrossConnectivity.Current.IsConnected;
+                var json = online ? new JSONObject(me.ToJsonString()) : null;
+                var response = new GraphResponse { Error = online ? null : new FacebookRequestError() };
                 if (ui == null)
-                    _callback.OnCompleted(json, new GraphResponse());
+                    _callback.OnCompleted(json, response);
                 else
-                    ui.Post(_ => _callback.OnCompleted(json, new GraphResponse()), null);
+                    ui.Post(_ => _callback.OnCompleted(json, response), null);
             });
         }
     }

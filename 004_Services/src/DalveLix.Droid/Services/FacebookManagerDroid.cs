@@ -62,6 +62,12 @@ namespace DalveLix.Droid.Services
 
         public void OnCompleted(JSONObject jsonObject, GraphResponse response)
         {
+            if (response.Error != null || jsonObject == null)
+            {
+                OnLoginComplete?.Invoke(null, FacebookResult.ServerError);
+                return;
+            }
+
             string id = string.Empty;
             string firstName = string.Empty;
             string email = string.Empty;
@@ -104,7 +110,7 @@ namespace DalveLix.Droid.Services
 
             }
 
-            OnLoginComplete?.Invoke(new FacebookUser (id, AccessToken.CurrentAccessToken.Token, firstName, firstName, email, pictureUri), FacebookResult.Done);
+            OnLoginComplete?.Invoke(new FacebookUser (id, AccessToken.CurrentAccessToken.Token, firstName, lastName, email, pictureUri), FacebookResult.Done);
         }
     }
 }
