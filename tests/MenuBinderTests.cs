@@ -1,10 +1,14 @@
+using System;
 using System.Linq;
 using System.Threading.Tasks;
 using DalveLix.Domain.Model;
 using DalveLix.Dtos;
 using DalveLix.ModelBinders.Binders;
 using DalveLix.Repository;
+using DalveLix.ModelBinders;
 using DalveLix.Services;
+using DryIoc;
+using Plugin.Connectivity.Abstractions;
 using Xunit;
 
 namespace DalveLix.Tests
@@ -12,6 +16,21 @@ namespace DalveLix.Tests
     [Collection("Api")]
     public class MenuBinderTests
     {
+        private class FlakyConnectivity : IConnectivity
+        {
+            private int _connectedReads;
+
+            public bool IsConnected => _connectedReads-- > 0;
+
+            public event EventHandler<ConnectivityChangedEventArgs> ConnectivityChanged;
+
+            public void Change(int connectedReads)
+            {
+                _connectedReads = connectedReads;
+                ConnectivityChanged?.Invoke(this, new ConnectivityChangedEventArgs { IsConnected = true });
+            }
+        }
+
         [Fact]
         public async Task Menu_LoadsAndIsCachedByVersion()
         {
@@ -87,6 +106,22 @@ namespace DalveLix.Tests
             detail.InitWithProductKeyAndSVariationsAsync("pizza-margherita", new[] { "funghi", "prosciutto" });
             Assert.Equal(new[] { "funghi", "prosciutto", "normale" }, Selected());
             Assert.Equal(7.5, detail.ActualPrice);
+        }
+
+        [Fact]
+        public async Task Home_RetriesEachTimeTheNetworkComesBackUntilItLoads()
+        {
+            var app = new TestApp();
+            var network = new FlakyConnectivity();
+            MvbApp.Container.RegisterInstance<IConnectivity>(network);
+            var home = TestApp.Resolve<HomeBinder>();
+            await home.InitHomeNoCache();
+
+            network.Change(1);
+            Assert.Equal(2, app.Shown.Count(s => s.Item2 == "Connessione Assente!"));
+            Assert.Empty(home.HomeDescriptors);
+            network.Change(int.MaxValue);
+            await Wait.Until(() => home.HomeDescriptors.Any());
         }
 
         [Fact]

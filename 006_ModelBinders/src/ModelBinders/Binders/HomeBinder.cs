@@ -92,6 +92,7 @@ namespace DalveLix.ModelBinders.Binders
 			}
 			catch (AggregateException)
 			{
+				Notificator.Error("Errore", "Si è verificato un errore imprevisto.");
 			}
 			finally
 			{
@@ -125,10 +126,10 @@ namespace DalveLix.ModelBinders.Binders
 			if (!_connectivity.IsConnected)
 				return;
 
-			await InitHomeNoCache();
-
-			//detach event
+			//detach event: a retry that fails again attaches it anew
 			_connectivity.ConnectivityChanged -= RetryOnConnectionBackAsync;
+
+			await InitHomeNoCache();
 		}
 
 		private void ResetDescriptors(HomeDto home)

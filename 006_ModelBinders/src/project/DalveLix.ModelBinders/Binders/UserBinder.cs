@@ -123,6 +123,11 @@ namespace DalveLix.ModelBinders.Binders
                 ValidateNewUser(newUser);
                 await _userResource.Register(newUser);
                 await Login(newUser.Mail, newUser.Password, false);
+                if (LoggedUser == null)
+                {
+                    RegisterFailed.Invoke();
+                    return;
+                }
                 RegisterDone.Invoke();
             }
             catch (ValidationException e)
@@ -176,9 +181,16 @@ namespace DalveLix.ModelBinders.Binders
 
         public async void Logout()
         {
-            await _userService.Logout();
-            LogOutDone.Invoke();
-            Notificator.Info("Logout", "Ci vediamo presto!");
+            try
+            {
+                await _userService.Logout();
+                LogOutDone.Invoke();
+                Notificator.Info("Logout", "Ci vediamo presto!");
+            }
+            catch (Exception)
+            {
+                Notificator.Error("Errore", "Si è verificato un errore. Riprova più tardi.");
+            }
         }
 
         public async Task UpdateCustomer(ClientUserDto customer)
