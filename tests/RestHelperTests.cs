@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Net;
 using System.Threading.Tasks;
 using DalveLix.Common;
@@ -15,6 +16,13 @@ namespace DalveLix.Tests
     [Collection("Api")]
     public class RestHelperTests
     {
+        private readonly ApiFixture _api;
+
+        public RestHelperTests(ApiFixture api)
+        {
+            _api = api;
+        }
+
         [Fact]
         public async Task Rest_GetsAndPutsWithTheBearerTokenAndFailsWithTheStatusCode()
         {
@@ -31,6 +39,18 @@ namespace DalveLix.Tests
 
             Assert.Equal("3335550000", (await rest.Put(luca.Id, luca)).Phone);
             Assert.Equal("3335550000", (await rest.Get(2)).Phone);
+        }
+
+        [Fact]
+        public async Task Rest_GetWithQuerySendsTheValuesEncoded()
+        {
+            await new UserResource(new CommonSettings(), CrossConnectivity.Current, new ApplicationCache())
+                .Register(new ClientUserDto { Name = "Ugo", Surname = "Gialli", Phone = "3330001111", Mail = "ugo+cena@example.com", Password = "ugo123" });
+            var rest = new Rest<ClientUserDto>(Environment.GetEnvironmentVariable("DALVELIX_API_URL") + "clientuser/requestresetpassword");
+
+            await rest.Get(new Dictionary<string, string> { { "email", "ugo+cena@example.com" } });
+
+            await Wait.Until(() => _api.Output.Contains("Reset password richiesto per ugo+cena@example.com"));
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Text;
@@ -114,7 +115,7 @@ namespace RestHelper
                 var separator = string.Empty;
                 foreach (var queryParam in queryParams)
                 {
-                    stringBuilder.Append($"{separator}{queryParam.Key}={queryParam.Value}");
+                    stringBuilder.Append($"{separator}{WebUtility.UrlEncode(queryParam.Key)}={WebUtility.UrlEncode(queryParam.Value)}");
                     separator = "&";
                 }
 
