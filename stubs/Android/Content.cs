@@ -138,6 +138,10 @@ namespace Android.OS
         public void PutString(string key, string value) => _strings[key] = value;
 
         public string GetString(string key) => _strings.TryGetValue(key, out var value) ? value : null;
+
+        public void PutInt(string key, int value) => _strings[key] = value.ToString();
+
+        public int GetInt(string key) => _strings.TryGetValue(key, out var value) ? int.Parse(value) : 0;
     }
 
     public enum BuildVersionCodes

@@ -42,6 +42,10 @@ namespace Android.Support.V4.App
         {
         }
 
+        public virtual void OnSaveInstanceState(Bundle outState)
+        {
+        }
+
         public virtual void OnPause()
         {
         }

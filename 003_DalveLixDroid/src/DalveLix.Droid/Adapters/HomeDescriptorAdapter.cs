@@ -47,11 +47,8 @@ namespace DalveLix.Droid.Adapters
                 holder.Title.Text = item.Text;
                 holder.Title.Visibility = string.IsNullOrEmpty(item.Text) ? ViewStates.Gone : ViewStates.Visible;
 
-                holder.Image.Click += (sender, e) =>
-                {
-                    var activity = _context as MainActivity;
-                    activity._viewPager.SetCurrentItem(1, true);
-                };
+                holder.Image.Click -= OnHeaderImageClick;
+                holder.Image.Click += OnHeaderImageClick;
             }
             else
             {
@@ -105,6 +102,12 @@ namespace DalveLix.Droid.Adapters
         public override int ItemCount
         {
             get { return _homeDescriptors.Count; }
+        }
+
+        void OnHeaderImageClick(object sender, EventArgs e)
+        {
+            var activity = _context as MainActivity;
+            activity._viewPager.SetCurrentItem(1, true);
         }
 
         void OnClick(int position)

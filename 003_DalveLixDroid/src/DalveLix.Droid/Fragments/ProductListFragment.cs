@@ -22,6 +22,8 @@ namespace DalveLix.Droid.Fragments
         public override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
+            if (savedInstanceState != null)
+                _selectedCategoryId = savedInstanceState.GetInt("selectedCategoryId");
 
             _productsBinder = Resolver.Resolve<ProductsBinder>(MvbApp.Container);
             _productListAdapter = new ProductListAdapter(_productsBinder.Products);
@@ -73,6 +75,12 @@ namespace DalveLix.Droid.Fragments
                     _productListAdapter.NotifyItemChanged(args.MvbCollectionItemChanged.Index);
                 }
             });
+        }
+
+        public override void OnSaveInstanceState(Bundle outState)
+        {
+            base.OnSaveInstanceState(outState);
+            outState.PutInt("selectedCategoryId", _selectedCategoryId);
         }
 
         internal void SetCategoryId(int selectedCategoryId)
