@@ -1,3 +1,4 @@
+using System.Security.Cryptography;
 using System.Threading.Tasks;
 using DalveLix.Domain.Model;
 using DalveLix.Dtos;
@@ -28,7 +29,11 @@ namespace DalveLix.Tests
         {
             var first = new TestApp();
             await TestApp.Resolve<UserBinder>().Login(TestApp.Mario, "pizza123", true);
-            Assert.NotEqual("pizza123", TestApp.Resolve<IQuickRepository>().Get(QuickSettingsType.Password).Value);
+            var saved = TestApp.Resolve<IQuickRepository>().Get(QuickSettingsType.Password).Value;
+            Assert.NotEqual("pizza123", saved);
+            new TestApp();
+            var decrypted = Record.Exception(() => Assert.NotEqual("pizza123", TestApp.Resolve<IEncryptionService>().Decrypt(saved)));
+            Assert.True(decrypted == null || decrypted is CryptographicException, "another installation reads the password");
 
             new TestApp(first.Sqlite.Path);
             Assert.Equal(TestApp.Mario, (await TestApp.Resolve<IUserService>().TryAutoLogin()).Mail);

@@ -14,6 +14,7 @@ namespace DalveLix.Domain.Model
         LastPaymentMode = 2,
         Username = 3,
         Password = 4,
-        UserPic = 5
+        UserPic = 5,
+        EncryptionKey = 6
     }
 }

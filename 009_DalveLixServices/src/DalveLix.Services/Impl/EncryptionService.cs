@@ -1,12 +1,35 @@
 using System;
 using System.Security.Cryptography;
 using System.Text;
+using DalveLix.Domain.Model;
+using DalveLix.Repository;
 
 namespace DalveLix.Services.Impl
 {
     public class EncryptionService : IEncryptionService
     {
-        private static readonly byte[] Key = SHA256.HashData(Encoding.UTF8.GetBytes("DalveLix.TastyCorner.Credentials"));
+        private readonly IQuickRepository _quickRepository;
+        private byte[] _key;
+
+        public EncryptionService(IQuickRepository quickRepository)
+        {
+            _quickRepository = quickRepository;
+        }
+
+        // a random key of this installation, kept with the app's data
+        private byte[] Key
+        {
+            get
+            {
+                if (_key != null)
+                    return _key;
+                var saved = _quickRepository.Get(QuickSettingsType.EncryptionKey);
+                _key = saved == null ? RandomNumberGenerator.GetBytes(32) : Convert.FromBase64String(saved.Value);
+                if (saved == null)
+                    _quickRepository.AddOrUpdate(QuickSettingsType.EncryptionKey, Convert.ToBase64String(_key));
+                return _key;
+            }
+        }
 
         public string Encrypt(string toEncrypt)
         {
