@@ -20,7 +20,7 @@ namespace DalveLix.Repository
         {
             lock (Locker)
             {
-                return (from s in Queryable where s.Key == type select s);
+                return (from s in Queryable where s.Key == type select s).ToList();
             }
         }
 

@@ -50,7 +50,7 @@ namespace DalveLix.Repository
         {
             lock (Locker)
             {
-                return _database.Table<T>();
+                return _database.Table<T>().ToList();
             }
         }
 
