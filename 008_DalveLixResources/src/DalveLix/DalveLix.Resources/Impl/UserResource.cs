@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
 using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
@@ -44,8 +45,8 @@ namespace DalveLix.Resources.Impl
                 if (!srvResponse.IsSuccessStatusCode)
                 {
                     String urlResp = await srvResponse.Content.ReadAsStringAsync();
-                    JObject obj = JObject.Parse(urlResp);
-                    var exceptionMessage = obj["ExceptionMessage"].ToString();
+                    JObject obj = urlResp.TrimStart().StartsWith("{") ? JObject.Parse(urlResp) : new JObject();
+                    var exceptionMessage = obj["ExceptionMessage"]?.ToString();
                     throw new Exception(Utilities.GetNotify(exceptionMessage));
                 }
 
@@ -88,8 +89,8 @@ namespace DalveLix.Resources.Impl
                     if (!response.IsSuccessStatusCode)
                     {
                         String urlResp = await response.Content.ReadAsStringAsync();
-                        JObject obj = JObject.Parse(urlResp);
-                        var exceptionMessage = obj["ExceptionMessage"].ToString();
+                        JObject obj = urlResp.TrimStart().StartsWith("{") ? JObject.Parse(urlResp) : new JObject();
+                        var exceptionMessage = obj["ExceptionMessage"]?.ToString();
                         throw new Exception(Utilities.GetNotify(exceptionMessage));
                     }
                 }
@@ -109,8 +110,8 @@ namespace DalveLix.Resources.Impl
                     if (!response.IsSuccessStatusCode)
                     {
                         String urlResp = await response.Content.ReadAsStringAsync();
-                        JObject obj = JObject.Parse(urlResp);
-                        var exceptionMessage = obj["ExceptionMessage"].ToString();
+                        JObject obj = urlResp.TrimStart().StartsWith("{") ? JObject.Parse(urlResp) : new JObject();
+                        var exceptionMessage = obj["ExceptionMessage"]?.ToString();
                         throw new Exception(Utilities.GetNotify(exceptionMessage));
                     }
                 }
@@ -150,14 +151,14 @@ namespace DalveLix.Resources.Impl
         {
             using (var httpClient = new HttpClient())
             {
-                var url = UrlDispenser.CreateResourceUrl(_settings.ApiUrl, string.Format("clientuser/requestresetpassword?email={0}", email));
+                var url = UrlDispenser.CreateResourceUrl(_settings.ApiUrl, string.Format("clientuser/requestresetpassword?email={0}", WebUtility.UrlEncode(email)));
                 using (var response = await httpClient.GetAsync(url))
                 {
                     if (!response.IsSuccessStatusCode)
                     {
                         String urlResp = await response.Content.ReadAsStringAsync();
-                        JObject obj = JObject.Parse(urlResp);
-                        var exceptionMessage = obj["ExceptionMessage"].ToString();
+                        JObject obj = urlResp.TrimStart().StartsWith("{") ? JObject.Parse(urlResp) : new JObject();
+                        var exceptionMessage = obj["ExceptionMessage"]?.ToString();
                         throw new Exception(Utilities.GetNotify(exceptionMessage));
                     }
                 }
