@@ -21,12 +21,19 @@ namespace DalveLix.Services.Impl
         {
             get
             {
-                if (_key != null)
-                    return _key;
-                var saved = _quickRepository.Get(QuickSettingsType.EncryptionKey);
-                _key = saved == null ? RandomNumberGenerator.GetBytes(32) : Convert.FromBase64String(saved.Value);
-                if (saved == null)
-                    _quickRepository.AddOrUpdate(QuickSettingsType.EncryptionKey, Convert.ToBase64String(_key));
+                if (_key == null)
+                {
+                    var saved = _quickRepository.Get(QuickSettingsType.EncryptionKey);
+                    if (saved != null)
+                    {
+                        _key = Convert.FromBase64String(saved.Value);
+                    }
+                    else
+                    {
+                        _key = RandomNumberGenerator.GetBytes(32);
+                        _quickRepository.AddOrUpdate(QuickSettingsType.EncryptionKey, Convert.ToBase64String(_key));
+                    }
+                }
                 return _key;
             }
         }
