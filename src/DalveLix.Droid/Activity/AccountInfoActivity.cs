@@ -25,7 +25,7 @@ namespace DalveLix.Droid
         private IProgressDialog _progressDialogManager;
         private TextView _loggedUserName;
         private TextView _loggedUserSurname;
-        private TextView _loggedUserTelehone;
+        private TextView _loggedUserTelephone;
         private TextView _loggedUserEmail;
         private TextView _logoutButton;
         private Button _updateInfoButton;
@@ -43,7 +43,7 @@ namespace DalveLix.Droid
             _loggedUserName = FindViewById<TextView>(Resource.Id.logged_user_name);
             _loggedUserSurname = FindViewById<TextView>(Resource.Id.logged_user_surname);
             _loggedUserEmail = FindViewById<TextView>(Resource.Id.logged_user_email);
-            _loggedUserTelehone = FindViewById<TextView>(Resource.Id.logged_user_telephone);
+            _loggedUserTelephone = FindViewById<TextView>(Resource.Id.logged_user_telephone);
             _logoutButton = FindViewById<TextView>(Resource.Id.logout_button);
             _updateInfoButton = FindViewById<Button>(Resource.Id.account_update_button);
             _close = FindViewById<ImageViewAsync>(Resource.Id.account_close);
@@ -70,7 +70,7 @@ namespace DalveLix.Droid
                     Id = _userBinder.LoggedUser.Id,
                     Name = _loggedUserName.Text,
                     Surname = _loggedUserSurname.Text,
-                    Phone = _loggedUserTelehone.Text,
+                    Phone = _loggedUserTelephone.Text,
                     Mail = _loggedUserEmail.Text
                 };
                 await _userBinder.UpdateCustomer(newUserData);
@@ -100,7 +100,7 @@ namespace DalveLix.Droid
             _loggedUserName.Text = loggedUser.Name;
             _loggedUserSurname.Text = loggedUser.Surname;
             _loggedUserEmail.Text = loggedUser.Mail;
-            _loggedUserTelehone.Text = loggedUser.Phone;
+            _loggedUserTelephone.Text = loggedUser.Phone;
         }
 
         private void SetToolbar()

@@ -72,15 +72,15 @@ namespace DalveLix.Droid
 
             _loginRegisterButton.Click += (sender, e) =>
             {
-                var rergisterIntent = new Intent(this, typeof(RegisterActivity));
-                StartActivityForResult(rergisterIntent, 10);
+                var registerIntent = new Intent(this, typeof(RegisterActivity));
+                StartActivityForResult(registerIntent, 10);
                 this.OverridePendingTransition(Resource.Animation.stay, Resource.Animation.slide_down_2);
             };
 
             _resetPasswordButton.Click += (sender, e) =>
             {
-                var rergisterIntent = new Intent(this, typeof(ResetPasswordActivity));
-                StartActivityForResult(rergisterIntent, 34);
+                var resetPasswordIntent = new Intent(this, typeof(ResetPasswordActivity));
+                StartActivityForResult(resetPasswordIntent, 34);
                 this.OverridePendingTransition(Resource.Animation.stay, Resource.Animation.slide_down_2);
             };
 
@@ -114,7 +114,7 @@ namespace DalveLix.Droid
             {
                 var facebookManager = MvbApp.Container.Resolve<IFacebookManager>();
                 if (facebookManager != null)
-                    (facebookManager as FacebookManagerDroid)._callbackManager.OnActivityResult(requestCode, (int)resultCode, data);
+                    (facebookManager as FacebookManagerDroid).CallbackManager.OnActivityResult(requestCode, (int)resultCode, data);
             }
             else
                 switch (requestCode)

@@ -23,18 +23,18 @@ namespace DalveLix.Droid
     [Activity(Label = "Tasty Corner", MainLauncher = true, Icon = "@mipmap/ic_launcher", Theme = "@style/Theme.Splash")]
     public class MainActivity : AppCompatActivity
     {
-        private global::Android.Support.Design.Widget.TabLayout _tabLayout;
+        private Android.Support.Design.Widget.TabLayout _tabLayout;
         private HomeFragment _homeFragment;
         private CategoriesFragment _categoryFragment;
-        private CartFragment _orderFragment;
+        private CartFragment _cartFragment;
         private SettingsFragment _settingsFragment;
 
-        public ViewPager _viewPager { get; set; }
+        public ViewPager ViewPager { get; set; }
 
         protected override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
-            global::Xamarin.Facebook.FacebookSdk.SdkInitialize(this);
+            Xamarin.Facebook.FacebookSdk.SdkInitialize(this);
             SetContentView(Resource.Layout.main_activity);
             var app = Application.Context as MainApplication;
             if (app.MainActivity == null)
@@ -42,11 +42,11 @@ namespace DalveLix.Droid
                 app.MainActivity = this;
             }
 
-            _tabLayout = FindViewById<global::Android.Support.Design.Widget.TabLayout>(Resource.Id.tabs);
-            _viewPager = FindViewById<ViewPager>(Resource.Id.viewpager);
+            _tabLayout = FindViewById<Android.Support.Design.Widget.TabLayout>(Resource.Id.tabs);
+            ViewPager = FindViewById<ViewPager>(Resource.Id.viewpager);
 
-            SetupMainViewPager(_viewPager);
-            _tabLayout.SetupWithViewPager(_viewPager);
+            SetupMainViewPager(ViewPager);
+            _tabLayout.SetupWithViewPager(ViewPager);
 
             _tabLayout.GetTabAt(0).SetIcon(Resource.Drawable.home);
             _tabLayout.GetTabAt(1).SetIcon(Resource.Drawable.category);
@@ -60,12 +60,12 @@ namespace DalveLix.Droid
         {
             _homeFragment = new HomeFragment();
             _categoryFragment = new CategoriesFragment();
-            _orderFragment = new CartFragment();
+            _cartFragment = new CartFragment();
             _settingsFragment = new SettingsFragment();
             var adapter = new MainAdapterTabsLayout(SupportFragmentManager);
             adapter.AddFragment(_homeFragment, string.Empty);
             adapter.AddFragment(_categoryFragment, string.Empty);
-            adapter.AddFragment(_orderFragment, string.Empty);
+            adapter.AddFragment(_cartFragment, string.Empty);
             adapter.AddFragment(_settingsFragment, string.Empty);
             viewPager.Adapter = adapter;
         }
@@ -92,7 +92,7 @@ namespace DalveLix.Droid
 
                     var ft = SupportFragmentManager.BeginTransaction();
                     var viewCategories = new CategoriesFragment();
-                    ft.SetCustomAnimations(Android.Resource.Animation.SlideInLeft, 2131034127);
+                    ft.SetCustomAnimations(Android.Resource.Animation.SlideInLeft, Resource.Animation.slide_out_right);
                     ft.Replace(Resource.Id.fragmentContainer, viewCategories);
                     ft.AddToBackStack(null);
                     ft.Commit();
@@ -117,7 +117,7 @@ namespace DalveLix.Droid
             base.OnActivityResult(requestCode, resultCode, data);
             var facebookManager = MvbApp.Container.Resolve<DalveLix.Services.Facebook.IFacebookManager>();
             if (facebookManager != null)
-                (facebookManager as FacebookManagerDroid)._callbackManager.OnActivityResult(requestCode, (int)resultCode, data);
+                (facebookManager as FacebookManagerDroid).CallbackManager.OnActivityResult(requestCode, (int)resultCode, data);
         }
 
         protected override void OnDestroy()

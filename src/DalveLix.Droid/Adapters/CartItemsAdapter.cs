@@ -24,7 +24,7 @@ namespace DalveLix.Droid.Adapters
         public CartItemsAdapter(IEnumerable<IGrouping<string, CartItem>> cartItems)
         {
             _groupedCartItems = cartItems;
-            _cartBinder = Resolver.Resolve<CartBinder>(MvbApp.Container);
+            _cartBinder = MvbApp.Container.Resolve<CartBinder>();
         }
                 
         public override void OnBindViewHolder(RecyclerView.ViewHolder viewHolder, int position)

@@ -63,10 +63,9 @@ namespace DalveLix.Droid.Adapters
                 holder.ReadyProducts.HasFixedSize = true;
                 holder.ReadyProducts.SetAdapter(homeDescriptorReadyProductAdapter);
 
-                homeDescriptorReadyProductAdapter.ItemClick += (sender, e) =>
+                homeDescriptorReadyProductAdapter.ItemClick += (sender, position) =>
                 {
-                    int position2 = e;
-                    var readyProduct = homeDescriptorReadyProductAdapter.ReadyProducts[position2];
+                    var readyProduct = homeDescriptorReadyProductAdapter.ReadyProducts[position];
 
                     var variations = readyProduct.VariationKeys == null ? null : readyProduct.VariationKeys.ToList();
 
@@ -107,7 +106,7 @@ namespace DalveLix.Droid.Adapters
         void OnHeaderImageClick(object sender, EventArgs e)
         {
             var activity = _context as MainActivity;
-            activity._viewPager.SetCurrentItem(1, true);
+            activity.ViewPager.SetCurrentItem(1, true);
         }
 
         void OnClick(int position)

@@ -38,9 +38,9 @@ namespace DalveLix.Droid.Adapters
 
 			if (item == null)
 			{
-				var holderr = viewHolder as OrderDescriptorHeaderViewHolder;
-				if (holderr == null) return;
-				holderr.Title.Text = (string)orderItem;
+				var headerHolder = viewHolder as OrderDescriptorHeaderViewHolder;
+				if (headerHolder == null) return;
+				headerHolder.Title.Text = (string)orderItem;
 				return;
 			}
 
@@ -62,8 +62,8 @@ namespace DalveLix.Droid.Adapters
 					timeHolder.Update(timeItem);
 
 					//remove previous handler.
-					timeHolder.Container.Click -= TimerHolderContainer_Click;
-					timeHolder.Container.Click += TimerHolderContainer_Click;
+					timeHolder.Container.Click -= TimeHolderContainer_Click;
+					timeHolder.Container.Click += TimeHolderContainer_Click;
 
 					break;
 				case ModelBinders.BinderModels.OrderDescriptorType.Payment:
@@ -100,7 +100,7 @@ namespace DalveLix.Droid.Adapters
 			_activity.OverridePendingTransition(Resource.Animation.left_to_right_1s, Resource.Animation.left_to_right_2s); ;
 		}
 
-		void TimerHolderContainer_Click(object sender, EventArgs e)
+		void TimeHolderContainer_Click(object sender, EventArgs e)
 		{
 			var intent = new Intent(_context, typeof(OrderTimeActivity));
 			_context.StartActivity(intent);

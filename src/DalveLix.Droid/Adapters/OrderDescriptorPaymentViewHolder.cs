@@ -2,6 +2,7 @@ using System;
 using Android.Support.V7.Widget;
 using Android.Views;
 using Android.Widget;
+using DalveLix.Dtos;
 using DalveLix.ModelBinders.BinderModels;
 
 namespace DalveLix.Droid.Adapters
@@ -25,7 +26,7 @@ namespace DalveLix.Droid.Adapters
         public void Update(PaymentDescriptor item)
         {
             Title.Text = item.Description;
-            OrderPaymentView.SetBackgroundResource((int)item.PaymentMode != -1 ? Resource.Drawable.greenBorder : Resource.Drawable.redBorder);
+            OrderPaymentView.SetBackgroundResource(item.PaymentMode != PaymentMode.Na ? Resource.Drawable.greenBorder : Resource.Drawable.redBorder);
         }
     }
 }

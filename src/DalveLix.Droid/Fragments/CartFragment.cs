@@ -33,13 +33,12 @@ namespace DalveLix.Droid.Fragments
         {
             base.OnCreate(bundle);
 
-            _cartBinder = Resolver.Resolve<CartBinder>(MvbApp.Container);
-            _userBinder = Resolver.Resolve<UserBinder>(MvbApp.Container);
+            _cartBinder = MvbApp.Container.Resolve<CartBinder>();
+            _userBinder = MvbApp.Container.Resolve<UserBinder>();
             _cartItemsAdapter = new CartItemsAdapter(_cartBinder.GroupedByUnivoque);
-            _cartItemsAdapter.ItemClick += (sender, e) =>
+            _cartItemsAdapter.ItemClick += (sender, position) =>
             {
-                var pos = e;
-                var groupedCartItemKey = _cartBinder.GroupedByUnivoque.ElementAt(pos).Key;
+                var groupedCartItemKey = _cartBinder.GroupedByUnivoque.ElementAt(position).Key;
                 var intent = new Android.Content.Intent(Activity, typeof(CartEditActivity));
                 intent.PutExtra("groupedCartItemKey", groupedCartItemKey);
                 StartActivity(intent);
@@ -74,7 +73,7 @@ namespace DalveLix.Droid.Fragments
             {
                 if (!_cartBinder.CartItems.Any())
                 {
-                    Resolver.Resolve<INotification>(MvbApp.Container).Warning("Attenzione", "Il tuo carrello è vuoto");
+                    MvbApp.Container.Resolve<INotification>().Warning("Attenzione", "Il tuo carrello è vuoto");
                     return;
                 }
 

@@ -19,7 +19,7 @@ namespace DalveLix.Droid.Fragments
         {
             base.OnCreate(savedInstanceState);
 
-            _categoriesBinder = Resolver.Resolve<CategoriesBinder>(MvbApp.Container);
+            _categoriesBinder = MvbApp.Container.Resolve<CategoriesBinder>();
             _categoriesAdapter = new CategoriesAdapter(_categoriesBinder.Categories);
             _categoriesAdapter.ItemClick += (sender, e) =>
             {

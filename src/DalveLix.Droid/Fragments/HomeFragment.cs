@@ -19,7 +19,7 @@ namespace DalveLix.Droid.Fragments
         {
             base.OnCreate(savedInstanceState);
 
-            _homeBinder = Resolver.Resolve<HomeBinder>(MvbApp.Container);
+            _homeBinder = MvbApp.Container.Resolve<HomeBinder>();
             _homeDescriptorAdapter = new HomeDescriptorAdapter(Activity, _homeBinder.HomeDescriptors);
             _homeBinder.InitHomeNoCache().ConfigureAwait(false);
         }

@@ -25,11 +25,10 @@ namespace DalveLix.Droid.Fragments
             if (savedInstanceState != null)
                 _selectedCategoryId = savedInstanceState.GetInt("selectedCategoryId");
 
-            _productsBinder = Resolver.Resolve<ProductsBinder>(MvbApp.Container);
+            _productsBinder = MvbApp.Container.Resolve<ProductsBinder>();
             _productListAdapter = new ProductListAdapter(_productsBinder.Products);
-            _productListAdapter.ItemClick += (sender, e) => {
-                var pos = e;
-                var productKey = _productsBinder.Products[pos].ProductDto.Key;
+            _productListAdapter.ItemClick += (sender, position) => {
+                var productKey = _productsBinder.Products[position].ProductDto.Key;
                 var intent = new Android.Content.Intent(Activity, typeof(ProductDetailActivity));
                 intent.PutExtra("productKey", productKey);
                 StartActivity(intent);

@@ -30,7 +30,7 @@ namespace DalveLix.Droid.Fragments
         {
             base.OnCreate(savedInstanceState);
 
-            _userBinder = Resolver.Resolve<UserBinder>(MvbApp.Container);
+            _userBinder = MvbApp.Container.Resolve<UserBinder>();
 
             InitActions();
         }

@@ -14,12 +14,12 @@ namespace DalveLix.Droid.Services
     {
         public Action<FacebookUser, FacebookResult> OnLoginComplete;
 
-        public ICallbackManager _callbackManager;
+        public ICallbackManager CallbackManager;
 
         public FacebookManagerDroid()
         {
-            _callbackManager = CallbackManagerFactory.Create();
-            Xamarin.Facebook.Login.LoginManager.Instance.RegisterCallback(_callbackManager, this);
+            CallbackManager = CallbackManagerFactory.Create();
+            Xamarin.Facebook.Login.LoginManager.Instance.RegisterCallback(CallbackManager, this);
         }
 
         public void Login(Action<FacebookUser, FacebookResult> onLoginComplete)
