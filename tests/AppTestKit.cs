@@ -98,7 +98,7 @@ namespace DalveLix.Tests
         public static void AddToCart(string productKey, params string[] variationKeys)
         {
             var detail = Resolve<ProductDetailBinder>();
-            detail.InitWithProductKeyAndSVariationsAsync(productKey, variationKeys);
+            detail.InitWithProductKeyAndVariations(productKey, variationKeys);
             detail.AddToCart(productKey);
         }
 

@@ -73,7 +73,7 @@ namespace DalveLix.Tests
         [Fact]
         public void DeliveryTimes_FollowClosingsAndTheClockInQuarters()
         {
-            string[] Times(DateTime now) => new ClockedOrderService(now).AmmissibleDeliveryTime().ToArray();
+            string[] Times(DateTime now) => new ClockedOrderService(now).AdmissibleDeliveryTime().ToArray();
 
             var tuesday = Times(new DateTime(2025, 1, 7, 10, 0, 0));
             Assert.Equal(22, tuesday.Length);

@@ -83,7 +83,7 @@ namespace DalveLix.Tests
             new TestApp();
             await TestApp.LoadMenuAsync();
             var detail = TestApp.Resolve<ProductDetailBinder>();
-            detail.InitWithProductKeyAsync("pizza-margherita");
+            detail.InitWithProductKey("pizza-margherita");
             var variations = detail.Product.ProductDto.VariationGroups.SelectMany(g => g.Variations).ToDictionary(v => v.Key);
             string[] Selected() => detail.Variations.Select(v => v.Key).ToArray();
 
@@ -100,10 +100,10 @@ namespace DalveLix.Tests
             Assert.Equal(new[] { "integrale", "funghi" }, Selected());
             Assert.Equal(7.0, detail.ActualPrice);
 
-            detail.InitWithProductKeyAndSVariationsAsync("pizza-diavola", new[] { "integrale" });
+            detail.InitWithProductKeyAndVariations("pizza-diavola", new[] { "integrale" });
             Assert.Equal(new[] { "integrale" }, Selected());
             Assert.Equal(7.5, detail.ActualPrice);
-            detail.InitWithProductKeyAndSVariationsAsync("pizza-margherita", new[] { "funghi", "prosciutto" });
+            detail.InitWithProductKeyAndVariations("pizza-margherita", new[] { "funghi", "prosciutto" });
             Assert.Equal(new[] { "funghi", "prosciutto", "normale" }, Selected());
             Assert.Equal(7.5, detail.ActualPrice);
         }
@@ -133,13 +133,13 @@ namespace DalveLix.Tests
             Assert.DoesNotContain(home.HomeDescriptors, d => d.IsLastVisited);
             var detail = TestApp.Resolve<ProductDetailBinder>();
 
-            detail.InitWithProductKeyAsync("pizza-diavola");
+            detail.InitWithProductKey("pizza-diavola");
             await Wait.Until(() => home.HomeDescriptors.Any(d => d.IsLastVisited));
             var group = home.HomeDescriptors.Single(d => d.IsLastVisited).GroupReadyProducts;
             Assert.Equal("Ultimi prodotti visitati", group.Name);
             Assert.Equal("pizza-diavola", group.ReadyProducts.Single().ProductKey);
 
-            detail.InitWithProductKeyAsync("coca-cola");
+            detail.InitWithProductKey("coca-cola");
             await Wait.Until(() => home.HomeDescriptors.Single(d => d.IsLastVisited).GroupReadyProducts.ReadyProducts.Count == 2);
             Assert.Equal(new[] { "Coca-Cola 33 cl", "Pizza Diavola" }, home.HomeDescriptors.Last().GroupReadyProducts.ReadyProducts.Select(p => p.Name));
         }

@@ -8,9 +8,9 @@ namespace DalveLix.Services
     {
         string CartKey { get; }
 
-        void SaveCartItems(IList<CartItem> cartItem);
+        void SaveCartItems(IList<CartItem> cartItems);
 
-        Task SaveCartItemsAsync(IList<CartItem> cartItem);
+        Task SaveCartItemsAsync(IList<CartItem> cartItems);
 
 
         List<CartItem> GetSavedCart();

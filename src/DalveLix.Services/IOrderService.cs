@@ -9,7 +9,7 @@ namespace DalveLix.Services
         /// <summary>
         /// Return list of strings that represent deliveryTimes
         /// </summary>
-        IEnumerable<string> AmmissibleDeliveryTime();
+        IEnumerable<string> AdmissibleDeliveryTime();
 
         Task SendOrder(OrderDto order);
     }

@@ -19,7 +19,7 @@ namespace DalveLix.Droid
             SetContentView(Resource.Layout.activity_order_choice);
 
             var orderBinder = MvbApp.Container.Resolve<OrderBinder>();
-            var times = orderBinder.GetAmissibleDeliveryTime();
+            var times = orderBinder.GetAdmissibleDeliveryTime();
             var adapter = new StringListAdapter(times);
             adapter.ItemClick += (sender, e) =>
             {

@@ -59,9 +59,9 @@ namespace DalveLix.Droid
             _productKey = Intent.GetStringExtra("productKey");
             var variations = Intent.GetStringArrayListExtra("variations");
             if (variations == null)
-                _productDetailBinder.InitWithProductKeyAsync(_productKey);
+                _productDetailBinder.InitWithProductKey(_productKey);
             else
-                _productDetailBinder.InitWithProductKeyAndSVariationsAsync(_productKey, variations);
+                _productDetailBinder.InitWithProductKeyAndVariations(_productKey, variations);
 
             _productDetailBinder.Binder.Run<ProductDetailBinder>(b => b.Product);
             _productDetailBinder.Binder.Run<ProductDetailBinder>(b => b.ActualPrice);

@@ -7,7 +7,7 @@ namespace DalveLix.ModelBinders.BinderModels
 			get { return OrderDescriptorType.DeliveryTime; }
 		}
 
-		public bool NoTimeAvaiable { get; set; }
+		public bool NoTimeAvailable { get; set; }
 		public string SelectedDeliveryTime { get; private set; }
 
 		/// <summary>

@@ -54,8 +54,8 @@ namespace DalveLix.ModelBinders.Binders
 
         public void RemoveProductsByUnivoque(string univoque)
         {
-            var productToRemove = CartItems.Where(w => w.Univoque.Equals(univoque)).ToList();
-            CartItems.RemoveRange(productToRemove);
+            var itemsToRemove = CartItems.Where(w => w.Univoque.Equals(univoque)).ToList();
+            CartItems.RemoveRange(itemsToRemove);
             UpdateTotalPrice();
             _cartService.SaveCartItemsAsync(CartItems).ConfigureAwait(false);
         }
@@ -91,9 +91,9 @@ namespace DalveLix.ModelBinders.Binders
 
         public async Task RecoverCartAsync()
         {
-            List<CartItem> cartItemSaved = await _cartService.GetSavedCartAsync();
-            if (cartItemSaved == null) return;
-            CartItems.Reset(cartItemSaved);
+            List<CartItem> savedCartItems = await _cartService.GetSavedCartAsync();
+            if (savedCartItems == null) return;
+            CartItems.Reset(savedCartItems);
             UpdateTotalPrice();
         }
 
@@ -137,7 +137,7 @@ namespace DalveLix.ModelBinders.Binders
             }
         }
 
-        public void FooError()
+        public void ShowTestWarning()
         {
             Notificator.Warning("Titolo di prova", "Sottotitolo di prova");
         }

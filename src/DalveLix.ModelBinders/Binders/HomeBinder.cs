@@ -22,7 +22,7 @@ namespace DalveLix.ModelBinders.Binders
 	{
 		private readonly IConfigurationCache _configurationCache;
 		private readonly IOrderService _orderService;
-		private readonly IConfigurationResource _configuratioResource;
+		private readonly IConfigurationResource _configurationResource;
 		private readonly IConnectivity _connectivity;
 		private readonly IHomeService _homeService;
 		private readonly IMenuService _menuService;
@@ -40,13 +40,13 @@ namespace DalveLix.ModelBinders.Binders
 			_menuService = menuService;
 			_homeService = homeService;
 			_userService = userService;
-			_configuratioResource = configurationResource;
+			_configurationResource = configurationResource;
 			_configurationCache = configurationCache;
 			_orderService = orderService;
 
 			HomeDescriptors = new MvbCollection<HomeDescriptor>();
 			LastVisitedUpdated = new MvbActions<bool>();
-			Subscribe<ProductDetailBinder>(this, MvbApp.MessageHandler.ProductVisited, obj => UpdateLastVisited(), null);
+			Subscribe<ProductDetailBinder>(this, MvbApp.MessageHandler.ProductVisited, obj => UpdateLastVisited());
 
 			InitBinder();
 		}
@@ -74,7 +74,7 @@ namespace DalveLix.ModelBinders.Binders
 				_lastVisited = await _menuService.GetLastVisitedProducts();
 
 				ResetDescriptors(remoteHomeTask.Result);
-				if (!_orderService.AmmissibleDeliveryTime().Any())
+				if (!_orderService.AdmissibleDeliveryTime().Any())
 				{
 					Notificator.Warning("Attenzione", "Nessun orario disponibile per oggi.");
 				}
@@ -105,7 +105,7 @@ namespace DalveLix.ModelBinders.Binders
 		/// </summary>
 		private Task LoadConfigurationAsync()
 		{
-			return _configuratioResource.Get(1).ContinueWith(c =>
+			return _configurationResource.Get(1).ContinueWith(c =>
 			{
 				if (c.IsFaulted)
 				{
@@ -134,18 +134,18 @@ namespace DalveLix.ModelBinders.Binders
 
 		private void ResetDescriptors(HomeDto home)
 		{
-			var homs = new List<HomeDescriptor>();
-			homs.Add(new HomeDescriptor
+			var descriptors = new List<HomeDescriptor>();
+			descriptors.Add(new HomeDescriptor
 			{
 				IsHeaderDescriptor = true,
 				HeaderUrl = home.HeaderUrl,
 				Text = home.Title
 
 			});
-			homs.AddRange(home.GroupReadyProducts.Select(s => new HomeDescriptor { GroupReadyProducts = s }));
+			descriptors.AddRange(home.GroupReadyProducts.Select(s => new HomeDescriptor { GroupReadyProducts = s }));
 
 			if (_lastVisited != null && _lastVisited.Any())
-				homs.Add(new HomeDescriptor
+				descriptors.Add(new HomeDescriptor
 				{
 					GroupReadyProducts = new GroupReadyProductDto
 					{
@@ -160,15 +160,15 @@ namespace DalveLix.ModelBinders.Binders
 					IsLastVisited = true
 				});
 
-			HomeDescriptors.Reset(homs);
+			HomeDescriptors.Reset(descriptors);
 		}
 
 		private async void UpdateLastVisited()
 		{
 			_lastVisited = await _menuService.GetLastVisitedProducts();
 
-			var lastv = HomeDescriptors.SingleOrDefault(sd => sd.IsLastVisited);
-			if (lastv == null)
+			var lastVisitedDescriptor = HomeDescriptors.SingleOrDefault(sd => sd.IsLastVisited);
+			if (lastVisitedDescriptor == null)
 			{
 				HomeDescriptors.Add(new HomeDescriptor
 				{
@@ -188,7 +188,7 @@ namespace DalveLix.ModelBinders.Binders
 			}
 			else
 			{
-				lastv.GroupReadyProducts.ReadyProducts = _lastVisited.Select(s => new ReadyProductDto
+				lastVisitedDescriptor.GroupReadyProducts.ReadyProducts = _lastVisited.Select(s => new ReadyProductDto
 				{
 					Name = s.ProductDto.Name,
 					ProductKey = s.ProductDto.Key,

@@ -49,8 +49,8 @@ namespace DalveLix.ModelBinders.Binders
             InitBinder();
         }
 
-        public double GetDeliveryPrice => _configurationCache.Configuration.DeliveryPrice;
-        public double GetMinimunOrderPrice => _configurationCache.Configuration.MinOrder;
+        public double DeliveryPrice => _configurationCache.Configuration.DeliveryPrice;
+        public double MinimumOrderPrice => _configurationCache.Configuration.MinOrder;
 
         public bool ValidateAddress(AddressDto addressDto)
         {
@@ -70,9 +70,9 @@ namespace DalveLix.ModelBinders.Binders
             return true;
         }
 
-        public List<string> GetAmissibleDeliveryTime()
+        public List<string> GetAdmissibleDeliveryTime()
         {
-            return _orderService.AmmissibleDeliveryTime().ToList();
+            return _orderService.AdmissibleDeliveryTime().ToList();
         }
 
         public void SetOrder(OrderDto order)
@@ -98,8 +98,8 @@ namespace DalveLix.ModelBinders.Binders
         {
             await Task.Run(async () =>
             {
-                var temp = new List<IGrouping<string, IAmOrderDescriptor>>();
-                var datagroup = new Grouped<string, IAmOrderDescriptor>()
+                var groups = new List<IGrouping<string, IAmOrderDescriptor>>();
+                var dataGroup = new Grouped<string, IAmOrderDescriptor>()
                 {
                     Key = "Completa i dati dell'ordine"
                 };
@@ -107,31 +107,31 @@ namespace DalveLix.ModelBinders.Binders
                 _paymentDescriptor= new PaymentDescriptor();
                 _addressDescriptor = new AddressDescriptor();
 
-                datagroup.Add(_addressDescriptor);
-                datagroup.Add(_timeDescriptor);
-                datagroup.Add(_paymentDescriptor);
+                dataGroup.Add(_addressDescriptor);
+                dataGroup.Add(_timeDescriptor);
+                dataGroup.Add(_paymentDescriptor);
             
                 var cartGroup = new Grouped<string, IAmOrderDescriptor>()
                 {
                     Key = "Riepilogo carrello"
                 };
 
-                var cartItemDescritors = (await _cartService.GetSavedCartAsync())
+                var cartItemDescriptors = (await _cartService.GetSavedCartAsync())
                     .GroupBy(g => g.Univoque)
                     .Select(s => new CartItemDescriptor()
                     {
                         GroupedItems = s
                     });
 
-                cartGroup.AddRange(cartItemDescritors);
+                cartGroup.AddRange(cartItemDescriptors);
 
-                temp.Add(datagroup);
-                temp.Add(cartGroup);
+                groups.Add(dataGroup);
+                groups.Add(cartGroup);
 
-                OrderDescriptors.Reset(temp);
+                OrderDescriptors.Reset(groups);
 
             
-                SelectedDeliveryTime = GetAmissibleDeliveryTime().FirstOrDefault();
+                SelectedDeliveryTime = GetAdmissibleDeliveryTime().FirstOrDefault();
                 var lastPaymentMode = PaymentMode.Cash;
                 var setting = await _quickRepository.GetAsync(QuickSettingsType.LastPaymentMode);
                 if (setting != null)
@@ -153,9 +153,9 @@ namespace DalveLix.ModelBinders.Binders
                 if (SelectedAddress.Id != -1)
                 {
                     var totalSaved = (await _cartService.GetSavedCartAsync()).Sum(item => item.TotalPrice);
-                    if (totalSaved < GetMinimunOrderPrice)
+                    if (totalSaved < MinimumOrderPrice)
                     {
-                        Notificator.Warning($"Ordine Minimo per consegna a domicilio: {GetMinimunOrderPrice:0.00}€", "Aggiungi un prodotto al carrello oppure vieni a ritirarlo in negozio");
+                        Notificator.Warning($"Ordine Minimo per consegna a domicilio: {MinimumOrderPrice:0.00}€", "Aggiungi un prodotto al carrello oppure vieni a ritirarlo in negozio");
                         return false;
                     }
                 }
@@ -182,8 +182,8 @@ namespace DalveLix.ModelBinders.Binders
 
         public async Task SendOrderAsync()
         {
-            var ordetToSend = await BuildOrderAsync();
-            await _orderService.SendOrder(ordetToSend);
+            var orderToSend = await BuildOrderAsync();
+            await _orderService.SendOrder(orderToSend);
            Send<MvbApp.MessageHandler>(MvbApp.GlobalMessageHandler, CommonMessage.ClearCart);
         }
 

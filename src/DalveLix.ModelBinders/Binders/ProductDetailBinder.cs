@@ -14,7 +14,7 @@ namespace DalveLix.ModelBinders.Binders
 	/// </summary>
 	public class ProductDetailBinder : ModelBinderBase
 	{
-		private readonly IMenuService _menuservice;
+		private readonly IMenuService _menuService;
 		private readonly ICartService _cartService;
 		public MvbCollection<VariationDto> Variations;
 
@@ -23,25 +23,25 @@ namespace DalveLix.ModelBinders.Binders
 		private Product _product;
 		private double _actualPrice;
 
-		public ProductDetailBinder(IMenuService menuservice, ICartService cartService, INotification notification) : base(notification)
+		public ProductDetailBinder(IMenuService menuService, ICartService cartService, INotification notification) : base(notification)
 		{
 			Variations = new MvbCollection<VariationDto>();
 			_cartService = cartService;
-			_menuservice = menuservice;
+			_menuService = menuService;
 			InitBinder();
 		}
 
-		public void InitWithProductKeyAndSVariationsAsync(string productKey, IEnumerable<string> variations)
+		public void InitWithProductKeyAndVariations(string productKey, IEnumerable<string> variations)
 		{
-			_menuservice.MenuLoaded -= OnMenuLoadedForKeyAndVariations;
+			_menuService.MenuLoaded -= OnMenuLoadedForKeyAndVariations;
 			_productKey = productKey;
 			_variationsKey = variations;
-			if (_menuservice.Products == null || !_menuservice.Products.Any())
+			if (_menuService.Products == null || !_menuService.Products.Any())
 			{
-				_menuservice.MenuLoaded += OnMenuLoadedForKeyAndVariations;
+				_menuService.MenuLoaded += OnMenuLoadedForKeyAndVariations;
 				return;
 			}
-			var product = _menuservice.ProductByProductKey(productKey);
+			var product = _menuService.ProductByProductKey(productKey);
 			if (product == null) return;
 			Variations.Clear();
 			if (variations != null)
@@ -64,17 +64,17 @@ namespace DalveLix.ModelBinders.Binders
 			}
 		}
 
-		public void InitWithProductKeyAsync(string key)
+		public void InitWithProductKey(string key)
 		{
-			_menuservice.MenuLoaded -= OnMenuLoadedForKeyAndVariations;
+			_menuService.MenuLoaded -= OnMenuLoadedForKeyAndVariations;
 			_productKey = key;
 			_variationsKey = null;
-			if (_menuservice.Products == null || !_menuservice.Products.Any())
+			if (_menuService.Products == null || !_menuService.Products.Any())
 			{
-				_menuservice.MenuLoaded += OnMenuLoadedForKeyAndVariations;
+				_menuService.MenuLoaded += OnMenuLoadedForKeyAndVariations;
 				return;
 			}
-			var prod = _menuservice.ProductByProductKey(key);
+			var prod = _menuService.ProductByProductKey(key);
 			InitWithProduct(prod);
 			if (prod != null)
 				ManageMandatoryVariations(prod);
@@ -87,7 +87,7 @@ namespace DalveLix.ModelBinders.Binders
 			Variations.Clear();
 			UpdateActualPrice();
 
-			_menuservice.AddVisitedProduct(Product).ContinueWith(c =>
+			_menuService.AddVisitedProduct(Product).ContinueWith(c =>
 			{
 				Send(this, MvbApp.MessageHandler.ProductVisited);
 			}).ConfigureAwait(false);
@@ -95,20 +95,20 @@ namespace DalveLix.ModelBinders.Binders
 
 		private void OnMenuLoaded(object sender, EventArgs e)
 		{
-			InitWithProductKeyAsync(_productKey);
+			InitWithProductKey(_productKey);
 		}
 
 		private void OnMenuLoadedForKeyAndVariations(object sender, EventArgs e)
 		{
 			if (_variationsKey != null)
-				InitWithProductKeyAndSVariationsAsync(_productKey, _variationsKey);
+				InitWithProductKeyAndVariations(_productKey, _variationsKey);
 			else
-				InitWithProductKeyAsync(_productKey);
+				InitWithProductKey(_productKey);
 		}
 
 		public void AddToCart(string productKey)
 		{
-			var item = new CartItem { Product = _menuservice.ProductByProductKey(productKey), SelectedVariations = Variations.ToList() };
+			var item = new CartItem { Product = _menuService.ProductByProductKey(productKey), SelectedVariations = Variations.ToList() };
 			Send(MvbApp.GlobalMessageHandler, MvbApp.MessageHandler.AddItemToCart, item);
 		}
 

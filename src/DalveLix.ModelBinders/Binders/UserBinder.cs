@@ -101,7 +101,7 @@ namespace DalveLix.ModelBinders.Binders
 
             catch (ValidationException e)
             {
-                Notificator.Error("Compila i dati", string.Format("{0}", e.GuiMessage));
+                Notificator.Error("Compila i dati", e.GuiMessage);
                 LoginFailed.Invoke();
             }
             catch (Exception)
@@ -225,22 +225,22 @@ namespace DalveLix.ModelBinders.Binders
             }
         }
 
-        private bool ValidateCustomerForUpdate(ClientUserDto cutomer)
+        private bool ValidateCustomerForUpdate(ClientUserDto customer)
         {
             return
-                cutomer.Id != 0 &&
-                !string.IsNullOrEmpty(cutomer.Name) &&
-                !string.IsNullOrEmpty(cutomer.Surname) &&
-                !string.IsNullOrEmpty(cutomer.Phone) &&
-                !string.IsNullOrEmpty(cutomer.Mail);
+                customer.Id != 0 &&
+                !string.IsNullOrEmpty(customer.Name) &&
+                !string.IsNullOrEmpty(customer.Surname) &&
+                !string.IsNullOrEmpty(customer.Phone) &&
+                !string.IsNullOrEmpty(customer.Mail);
         }
 
-        public async Task LoginWithFacebook(string tokenAccessToken)
+        public async Task LoginWithFacebook(string facebookToken)
         {
             IsBusy = true;
             try
             {
-                await _userService.LoginWithFacebook(tokenAccessToken);
+                await _userService.LoginWithFacebook(facebookToken);
                 LoginDone.Invoke();
             }
             catch (Exception)
@@ -261,18 +261,18 @@ namespace DalveLix.ModelBinders.Binders
 
         private void ValidateNewUser(ClientUserDto newUser)
         {
-            var requiredError = new List<string>();
+            var missingFields = new List<string>();
             var errorMessage = "Devi riempire tutti i campi obbligatori:";
 
-            if (string.IsNullOrEmpty(newUser.Name)) requiredError.Add("Nome");
-            if (string.IsNullOrEmpty(newUser.Surname)) requiredError.Add("Cognome");
-            if (string.IsNullOrEmpty(newUser.Phone)) requiredError.Add("Telefono");
-            if (string.IsNullOrEmpty(newUser.Mail)) requiredError.Add("Email");
-            if (string.IsNullOrEmpty(newUser.Password)) requiredError.Add("Password");
+            if (string.IsNullOrEmpty(newUser.Name)) missingFields.Add("Nome");
+            if (string.IsNullOrEmpty(newUser.Surname)) missingFields.Add("Cognome");
+            if (string.IsNullOrEmpty(newUser.Phone)) missingFields.Add("Telefono");
+            if (string.IsNullOrEmpty(newUser.Mail)) missingFields.Add("Email");
+            if (string.IsNullOrEmpty(newUser.Password)) missingFields.Add("Password");
 
-            if (requiredError.Any())
+            if (missingFields.Any())
             {
-                var fields = string.Join(",", requiredError);
+                var fields = string.Join(",", missingFields);
                 throw new ValidationException(String.Format("{0} {1}", errorMessage, fields));
             }
         }

@@ -22,13 +22,13 @@ namespace DalveLix.Services.Impl
             get { return "CART"; }
         }
 
-        public void SaveCartItems(IList<CartItem> cartItem)
+        public void SaveCartItems(IList<CartItem> cartItems)
         {
             lock (_locker)
             {
                 var savedCart = _jsonRepository.FilterByKey(CartKey).SingleOrDefault()
                                 ?? new JsonObjectRepoObj { Key = CartKey, CreationDate = DateTime.Now };
-                savedCart.SetJson(cartItem.ToList());
+                savedCart.SetJson(cartItems.ToList());
                 if (savedCart.Id == 0)
                     _jsonRepository.Add(savedCart);
                 else
@@ -36,9 +36,9 @@ namespace DalveLix.Services.Impl
             }
         }
 
-        public Task SaveCartItemsAsync(IList<CartItem> cartItem)
+        public Task SaveCartItemsAsync(IList<CartItem> cartItems)
         {
-            return Task.Run(() => SaveCartItems(cartItem));
+            return Task.Run(() => SaveCartItems(cartItems));
         }
 
         public List<CartItem> GetSavedCart()

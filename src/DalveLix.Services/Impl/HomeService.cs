@@ -58,27 +58,27 @@ namespace DalveLix.Services.Impl
 
         public async Task SaveHomeDto(HomeDto home)
         {
-            var locallycachedHome = await GetLocallyHomeJson() ?? new JsonObjectRepoObj
+            var locallyCachedHome = await GetLocallyHomeJson() ?? new JsonObjectRepoObj
             {
                                             Key = _homeKey,
                                             CreationDate = System.DateTime.Now
                                         };
 
-            locallycachedHome.SetJson(home);
+            locallyCachedHome.SetJson(home);
 
-            if (locallycachedHome.Id == 0)
+            if (locallyCachedHome.Id == 0)
             {
-                _jsonRepository.Add(locallycachedHome);
+                _jsonRepository.Add(locallyCachedHome);
             }
             else
             {
-                _jsonRepository.Update(locallycachedHome);
+                _jsonRepository.Update(locallyCachedHome);
             }
         }
 
         private async Task<JsonObjectRepoObj> GetLocallyHomeJson()
         {
-            return (await _jsonRepository.FilterByKeyAsync(_homeKey)).SingleOrDefault(); ;
+            return (await _jsonRepository.FilterByKeyAsync(_homeKey)).SingleOrDefault();
         }
     }
 }

@@ -24,7 +24,7 @@ namespace DalveLix.Services.Impl
             get { return DateTime.Now; }
         }
 
-        public IEnumerable<string> AmmissibleDeliveryTime()
+        public IEnumerable<string> AdmissibleDeliveryTime()
         {
             var now = Now;
             var configuration = _configurationCache.Configuration;
