@@ -89,7 +89,7 @@ namespace Cloner
                     continue;
                 var destPropInfo =
                     destType.GetRuntimeProperties().SingleOrDefault(
-                        s => @s.Name == propInfo.Name && @s.PropertyType == propInfo.PropertyType);
+                        s => s.Name == propInfo.Name && s.PropertyType == propInfo.PropertyType);
                 if (destPropInfo == null || !destPropInfo.CanWrite)
                     continue;
                 var clone = Handler.HandleRequest(propInfo.PropertyType, dataToCopy);

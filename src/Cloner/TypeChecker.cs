@@ -7,42 +7,38 @@ namespace Cloner
 {
     public static class TypeChecker
     {
-        public static bool HasMethod(this Type info, string methodName)
+        public static bool HasMethod(this Type type, string methodName)
         {
-            var listMethods = info.GetRuntimeMethods().Select(s => s.Name);
+            var listMethods = type.GetRuntimeMethods().Select(s => s.Name);
             return listMethods.Contains(methodName);
         }
 
-        public static bool IsString(this Type info)
+        public static bool IsString(this Type type)
         {
-            return info == typeof(string);
+            return type == typeof(string);
         }
 
-        public static bool IsEnumerable(this Type info)
+        public static bool IsEnumerable(this Type type)
         {
-            var result = info.GetTypeInfo().ImplementedInterfaces.Contains(typeof(IEnumerable));
-            return result;
+            return type.GetTypeInfo().ImplementedInterfaces.Contains(typeof(IEnumerable));
         }
 
-        public static bool IsDictionary(this Type info)
+        public static bool IsDictionary(this Type type)
         {
-            var interfaces = info.GetTypeInfo().ImplementedInterfaces;
-            var result = interfaces.Contains(typeof(IDictionary));
-            return result;
+            var interfaces = type.GetTypeInfo().ImplementedInterfaces;
+            return interfaces.Contains(typeof(IDictionary));
         }
 
-        public static bool IsComplex(this Type info)
+        public static bool IsComplex(this Type type)
         {
-            var result = info.GetTypeInfo().IsClass && info != typeof(object) && !typeof(Delegate).IsAssignableFrom(info);
-            return result;
+            return type.GetTypeInfo().IsClass && type != typeof(object) && !typeof(Delegate).IsAssignableFrom(type);
         }
 
-        public static bool IsSimpleType(this Type info)
+        public static bool IsSimpleType(this Type type)
         {
-            if (info.IsArray)
+            if (type.IsArray)
                 return false;
-            var result = info.IsString() || !info.IsComplex();
-            return result;
+            return type.IsString() || !type.IsComplex();
         }
     }
 }

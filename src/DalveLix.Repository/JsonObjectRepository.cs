@@ -7,8 +7,8 @@ namespace DalveLix.Repository
 {
     public interface IJsonObjectRepository : IRepository<JsonObjectRepoObj>
     {
-        IEnumerable<JsonObjectRepoObj> FilterByKey(string type);
-        Task<IEnumerable<JsonObjectRepoObj>> FilterByKeyAsync(string type);
+        IEnumerable<JsonObjectRepoObj> FilterByKey(string key);
+        Task<IEnumerable<JsonObjectRepoObj>> FilterByKeyAsync(string key);
     }
 
     public class JsonObjectRepository : SqlLiteRepository<JsonObjectRepoObj>, IJsonObjectRepository
@@ -16,19 +16,19 @@ namespace DalveLix.Repository
         public JsonObjectRepository(ISqlite sqlite) : base(sqlite)
         {
         }
-        public IEnumerable<JsonObjectRepoObj> FilterByKey(string type)
+        public IEnumerable<JsonObjectRepoObj> FilterByKey(string key)
         {
             lock (Locker)
             {
-                return (from s in Queryable where s.Key == type select s).ToList();
+                return (from s in Queryable where s.Key == key select s).ToList();
             }
         }
 
-        public async Task<IEnumerable<JsonObjectRepoObj>> FilterByKeyAsync(string type)
+        public async Task<IEnumerable<JsonObjectRepoObj>> FilterByKeyAsync(string key)
         {
             return await Task.Run(() =>
             {
-                return FilterByKey(type);
+                return FilterByKey(key);
             });
         }
     }

@@ -5,12 +5,12 @@ namespace Cloner.Handlers
 {
     public class ArrayPropertyHandler : PropertyHandler
     {
-        public override object HandleRequest(Type propInfo, object obj)
+        public override object HandleRequest(Type type, object obj)
         {
-            if (!propInfo.IsArray)
-                return Successor?.HandleRequest(propInfo, obj);
+            if (!type.IsArray)
+                return Successor?.HandleRequest(type, obj);
 
-            var retType = propInfo.GetElementType();
+            var retType = type.GetElementType();
             var items = (IList)obj;
             var newInstance = Array.CreateInstance(retType, items.Count);
             for (var i = 0; i < items.Count; i++)

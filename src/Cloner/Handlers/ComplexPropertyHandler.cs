@@ -4,10 +4,10 @@ namespace Cloner.Handlers
 {
     public class ComplexPropertyHandler : PropertyHandler
     {
-        public override object HandleRequest(Type propInfo, object obj)
+        public override object HandleRequest(Type type, object obj)
         {
-            if (!propInfo.IsComplex())
-                return Successor?.HandleRequest(propInfo, obj);
+            if (!type.IsComplex())
+                return Successor?.HandleRequest(type, obj);
             
             return obj.Clone();
         }

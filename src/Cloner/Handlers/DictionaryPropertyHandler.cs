@@ -8,15 +8,15 @@ namespace Cloner.Handlers
 {
     public class DictionaryPropertyHandler : PropertyHandler
     {
-        public override object HandleRequest(Type propInfo, object obj)
+        public override object HandleRequest(Type type, object obj)
         {
-            if (!propInfo.IsDictionary())
-                return Successor?.HandleRequest(propInfo, obj);
+            if (!type.IsDictionary())
+                return Successor?.HandleRequest(type, obj);
 
-            var genericTypes = propInfo.GenericTypeArguments;
+            var genericTypes = type.GenericTypeArguments;
             var dicType = typeof(Dictionary<,>);
 
-            var constructed = genericTypes.Any() ? dicType.MakeGenericType(genericTypes) : propInfo;
+            var constructed = genericTypes.Any() ? dicType.MakeGenericType(genericTypes) : type;
             var newInstance = (IDictionary)Activator.CreateInstance(constructed);
             var originDictionary = (IDictionary)obj;
             foreach (var item in originDictionary)

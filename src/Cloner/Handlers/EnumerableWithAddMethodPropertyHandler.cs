@@ -4,12 +4,12 @@ namespace Cloner.Handlers
 {
     public class EnumerableWithAddMethodPropertyHandler : PropertyHandler
     {
-        public override object HandleRequest(Type propInfo, object obj)
+        public override object HandleRequest(Type type, object obj)
         {
-            if (propInfo.IsEnumerable() && propInfo.HasMethod("Add"))
-                return Invoker.ResolveTypeByMethod("Add", propInfo, obj);
+            if (type.IsEnumerable() && type.HasMethod("Add"))
+                return Invoker.CloneCollectionByMethod("Add", type, obj);
 
-            return Successor?.HandleRequest(propInfo, obj);
+            return Successor?.HandleRequest(type, obj);
         }
     }
 }

@@ -4,12 +4,12 @@ namespace Cloner.Handlers
 {
     public class EnumerableWithEnqueueMethodPropertyHandler : PropertyHandler
     {
-        public override object HandleRequest(Type propInfo, object obj)
+        public override object HandleRequest(Type type, object obj)
         {
-            if (propInfo.IsEnumerable() && propInfo.HasMethod("Enqueue"))
-                return Invoker.ResolveTypeByMethod("Enqueue", propInfo, obj);
+            if (type.IsEnumerable() && type.HasMethod("Enqueue"))
+                return Invoker.CloneCollectionByMethod("Enqueue", type, obj);
 
-            return Successor?.HandleRequest(propInfo, obj);
+            return Successor?.HandleRequest(type, obj);
         }
     }
 }

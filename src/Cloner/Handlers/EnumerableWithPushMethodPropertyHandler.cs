@@ -6,12 +6,12 @@ namespace Cloner.Handlers
 {
     public class EnumerableWithPushMethodPropertyHandler : PropertyHandler
     {
-        public override object HandleRequest(Type propInfo, object obj)
+        public override object HandleRequest(Type type, object obj)
         {
-            if (propInfo.IsEnumerable() && propInfo.HasMethod("Push"))
-                return Invoker.ResolveTypeByMethod("Push", propInfo, ((IEnumerable)obj).Cast<object>().Reverse().ToList());
+            if (type.IsEnumerable() && type.HasMethod("Push"))
+                return Invoker.CloneCollectionByMethod("Push", type, ((IEnumerable)obj).Cast<object>().Reverse().ToList());
 
-            return Successor?.HandleRequest(propInfo, obj);
+            return Successor?.HandleRequest(type, obj);
         }
     }
 }

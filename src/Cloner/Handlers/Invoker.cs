@@ -7,7 +7,7 @@ namespace Cloner.Handlers
 {
     internal class Invoker
     {
-        public static object ResolveTypeByMethod(string methodName,Type type, object obj)
+        public static object CloneCollectionByMethod(string methodName,Type type, object obj)
         {
 
             if (!type.GetRuntimeMethods().Select(s => s.Name).Contains(methodName))

@@ -5,10 +5,10 @@ namespace Cloner.Handlers
 {
     public class SimplePropertyHandler : PropertyHandler
     {
-        public override object HandleRequest(Type propInfo, object obj)
+        public override object HandleRequest(Type type, object obj)
         {
-            if (!propInfo.IsSimpleType())
-                return Successor?.HandleRequest(propInfo,obj);
+            if (!type.IsSimpleType())
+                return Successor?.HandleRequest(type,obj);
 
             return obj;
         }

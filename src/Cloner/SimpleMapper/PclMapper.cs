@@ -7,16 +7,16 @@ namespace Cloner.SimpleMapper
 {
     public class PclMapper : IMapper, IMapperBuilder
     {
-        private readonly List<IOnMapInstanceBuilder> _mapDictionary;
+        private readonly List<IOnMapInstanceBuilder> _maps;
 
         public PclMapper()
         {
-            _mapDictionary = new List<IOnMapInstanceBuilder>();
+            _maps = new List<IOnMapInstanceBuilder>();
         }
 
         private IOnMapInstanceBuilder FindMap(Type sourceType, Type destType)
         {
-            return _mapDictionary.SingleOrDefault(s => s.SourceType == sourceType
+            return _maps.SingleOrDefault(s => s.SourceType == sourceType
                                                        && s.DestinationType == destType);
         }
         public void AddMap<TSource, TDest>(Func<TSource, TDest, TDest> mapBuilder)
@@ -24,7 +24,7 @@ namespace Cloner.SimpleMapper
             if (FindMap(typeof(TSource), typeof(TDest)) != null)
                 throw new Exception(string.Format("Already exist a map from type {0} to type {1}", typeof(TSource), typeof(TDest)));
             var instance = new OnMapInstanceBuilder<TSource, TDest>(mapBuilder);
-            _mapDictionary.Add(instance);
+            _maps.Add(instance);
         }
         public void Map(object source, object destination)
         {

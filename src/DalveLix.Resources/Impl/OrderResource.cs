@@ -35,12 +35,12 @@ namespace DalveLix.Resources.Impl
                 httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", _applicationCache.Token);
                 var json = JsonConvert.SerializeObject(order);
                 var cont = new StringContent(json, Encoding.UTF8, "application/json");
-                using (var response = await httpClient.PostAsync(UrlDispenser.CreateResourceUrl(_settings.ApiUrl, string.Format("{0}", GetResName())), cont))
+                using (var response = await httpClient.PostAsync(UrlDispenser.CreateResourceUrl(_settings.ApiUrl, GetResName()), cont))
                 {
                     if (!response.IsSuccessStatusCode)
                     {
-                        String urlResp = await response.Content.ReadAsStringAsync();
-                        JObject obj = JObject.Parse(urlResp);
+                        String errorBody = await response.Content.ReadAsStringAsync();
+                        JObject obj = JObject.Parse(errorBody);
                         var exceptionMessage = obj["ExceptionMessage"].ToString();
                         throw new Exception(Utilities.GetNotify(exceptionMessage));
                     }

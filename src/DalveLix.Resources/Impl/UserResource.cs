@@ -35,17 +35,17 @@ namespace DalveLix.Resources.Impl
         {
             using (HttpClient httpClient = new HttpClient())
             {
-                var mailRequest = UrlDispenser.CreateResourceUrl(_settings.ApiUrl, string.Format("{0}/facebooklogin", GetResName()));
+                var facebookLoginUrl = UrlDispenser.CreateResourceUrl(_settings.ApiUrl, string.Format("{0}/facebooklogin", GetResName()));
                 var postArgs = new List<KeyValuePair<string, string>>();
                 postArgs.Add(new KeyValuePair<string, string>("token", token));
                 postArgs.Add(new KeyValuePair<string, string>("psw", tempPsw));
                
-                var srvResponse = await httpClient.PostAsync(mailRequest, new FormUrlEncodedContent(postArgs));
+                var srvResponse = await httpClient.PostAsync(facebookLoginUrl, new FormUrlEncodedContent(postArgs));
 
                 if (!srvResponse.IsSuccessStatusCode)
                 {
-                    String urlResp = await srvResponse.Content.ReadAsStringAsync();
-                    JObject obj = urlResp.TrimStart().StartsWith("{") ? JObject.Parse(urlResp) : new JObject();
+                    String errorBody = await srvResponse.Content.ReadAsStringAsync();
+                    JObject obj = errorBody.TrimStart().StartsWith("{") ? JObject.Parse(errorBody) : new JObject();
                     var exceptionMessage = obj["ExceptionMessage"]?.ToString();
                     throw new Exception(Utilities.GetNotify(exceptionMessage));
                 }
@@ -84,12 +84,12 @@ namespace DalveLix.Resources.Impl
             {
                 var json = JsonConvert.SerializeObject(newUser);
                 var cont = new StringContent(json, Encoding.UTF8, "application/json");
-                using (var response = await httpClient.PostAsync(UrlDispenser.CreateResourceUrl(_settings.ApiUrl, string.Format("{0}", GetResName())), cont))
+                using (var response = await httpClient.PostAsync(UrlDispenser.CreateResourceUrl(_settings.ApiUrl, GetResName()), cont))
                 {
                     if (!response.IsSuccessStatusCode)
                     {
-                        String urlResp = await response.Content.ReadAsStringAsync();
-                        JObject obj = urlResp.TrimStart().StartsWith("{") ? JObject.Parse(urlResp) : new JObject();
+                        String errorBody = await response.Content.ReadAsStringAsync();
+                        JObject obj = errorBody.TrimStart().StartsWith("{") ? JObject.Parse(errorBody) : new JObject();
                         var exceptionMessage = obj["ExceptionMessage"]?.ToString();
                         throw new Exception(Utilities.GetNotify(exceptionMessage));
                     }
@@ -109,8 +109,8 @@ namespace DalveLix.Resources.Impl
                 {
                     if (!response.IsSuccessStatusCode)
                     {
-                        String urlResp = await response.Content.ReadAsStringAsync();
-                        JObject obj = urlResp.TrimStart().StartsWith("{") ? JObject.Parse(urlResp) : new JObject();
+                        String errorBody = await response.Content.ReadAsStringAsync();
+                        JObject obj = errorBody.TrimStart().StartsWith("{") ? JObject.Parse(errorBody) : new JObject();
                         var exceptionMessage = obj["ExceptionMessage"]?.ToString();
                         throw new Exception(Utilities.GetNotify(exceptionMessage));
                     }
@@ -139,8 +139,8 @@ namespace DalveLix.Resources.Impl
                     
                     using (StreamReader reader = new StreamReader(await httpResponseMessage.Content.ReadAsStreamAsync(), Encoding.UTF8))
                     {
-                        var userJson = reader.ReadToEnd();
-                        return JsonConvert.DeserializeObject<TokenInfo>(userJson).Access_token;
+                        var tokenJson = reader.ReadToEnd();
+                        return JsonConvert.DeserializeObject<TokenInfo>(tokenJson).Access_token;
                     }
                 }
             }
@@ -156,8 +156,8 @@ namespace DalveLix.Resources.Impl
                 {
                     if (!response.IsSuccessStatusCode)
                     {
-                        String urlResp = await response.Content.ReadAsStringAsync();
-                        JObject obj = urlResp.TrimStart().StartsWith("{") ? JObject.Parse(urlResp) : new JObject();
+                        String errorBody = await response.Content.ReadAsStringAsync();
+                        JObject obj = errorBody.TrimStart().StartsWith("{") ? JObject.Parse(errorBody) : new JObject();
                         var exceptionMessage = obj["ExceptionMessage"]?.ToString();
                         throw new Exception(Utilities.GetNotify(exceptionMessage));
                     }
