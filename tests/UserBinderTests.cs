@@ -32,8 +32,8 @@ namespace DalveLix.Tests
             var saved = TestApp.Resolve<IQuickRepository>().Get(QuickSettingsType.Password).Value;
             Assert.NotEqual("pizza123", saved);
             new TestApp();
-            var decrypted = Record.Exception(() => Assert.NotEqual("pizza123", TestApp.Resolve<IEncryptionService>().Decrypt(saved)));
-            Assert.True(decrypted == null || decrypted is CryptographicException, "another installation reads the password");
+            var decryptError = Record.Exception(() => Assert.NotEqual("pizza123", TestApp.Resolve<IEncryptionService>().Decrypt(saved)));
+            Assert.True(decryptError == null || decryptError is CryptographicException, "another installation reads the password");
 
             new TestApp(first.Sqlite.Path);
             Assert.Equal(TestApp.Mario, (await TestApp.Resolve<IUserService>().TryAutoLogin()).Mail);

@@ -11,7 +11,6 @@ namespace DalveLix.ModelBinders.Binders
 {
     using Dtos;
     using DalveLix.Common.Cache;
-    using Services;
     using System;
     using System.Collections.Generic;
     using Mvb.Core.Components;

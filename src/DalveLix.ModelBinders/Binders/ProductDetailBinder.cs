@@ -48,7 +48,7 @@ namespace DalveLix.ModelBinders.Binders
 				Variations.AddRange(product.ProductDto.VariationGroups.SelectMany(sm => sm.Variations).Where(w => variations.Contains(w.Key)));
 
 			ManageMandatoryVariations(product);
-			base.Binder.SetMvbBindableInstance<ProductDetailBinder>((binder => binder.Product), () => product);
+			Binder.SetMvbBindableInstance<ProductDetailBinder>(binder => binder.Product, () => product);
 			UpdateActualPrice();
 		}
 
@@ -83,7 +83,7 @@ namespace DalveLix.ModelBinders.Binders
 		private void InitWithProduct(Product product)
 		{
 			if (product == null) return;
-			Binder.SetMvbBindableInstance<ProductDetailBinder>((binder => binder.Product), () => product);
+			Binder.SetMvbBindableInstance<ProductDetailBinder>(binder => binder.Product, () => product);
 			Variations.Clear();
 			UpdateActualPrice();
 
